@@ -1,3 +1,4 @@
+using Cylaza.Sysatro.CAS.Core;
 public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState {
 
     private System.Web.UI.WebControls.Label _LBLerror;

@@ -1,4 +1,4 @@
-using CylazaFx40.Sysatro.CAS.Core;
+using Cylaza.Sysatro.CAS.Core;
 using System;
 using System.Web;
 using System.Web.Security;

@@ -7,9 +7,9 @@ using System.Data;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using iTextSharp.text.html;
-using Cylaza.Mediware.CAS.Domain;
+using Cylaza.Sysatro.CAS.Domain;
 using System.Linq;
-using Cylaza.Mediware.CAS.Core;
+using Cylaza.Sysatro.CAS.Core;
 using Microsoft.VisualBasic;
 
 #endregion
