@@ -1,33 +1,238 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Cylaza.Sysatro.CAS.Core;
 
 namespace Cylaza.Sysatro.CAS.Domain
 {
-    /// <summary>Reads and updates of lab results for the print page.</summary>
+    /// <summary>Reads and updates of lab results for the print page. Lists arrive as a','b or 'a','b.</summary>
     public class LabResultBLL
     {
-        public int GetUserRightsCount(string hoCode, string userCode, string userName, string module, string menuType, string menuUniqueId) { throw new NotImplementedException(); }
-        public DataTable GetVerifiedTestUsingSlno(string bmcSlnos, string pdCodes, string hoCode, string ptNo, string pdSubCodes) { throw new NotImplementedException(); }
-        public DataTable GetVerifiedTestUsingSlno(string bmcSlnos, string pdCodes, string hoCode, string ptNo, string pdSubCodes, DateTime fromDate, DateTime toDate) { throw new NotImplementedException(); }
-        public DataTable GetVerifiedTestUsingSlnoWithoutMRD(string bmcSlnos, string pdCodes, string hoCode, string ptNo, string pdSubCodes, DateTime fromDate, DateTime toDate, string mobileNo) { throw new NotImplementedException(); }
-        public string GetLabOutLet(string hoCode) { throw new NotImplementedException(); }
-        public LABParameterSettingDTO GetLabParameter(string hoCode, string lbCode) { throw new NotImplementedException(); }
-        public string GetPgnorder(string pgCode) { throw new NotImplementedException(); }
-        public DataTable ConfirmPanicResultDoctorViewed(string bmcSlno, string bmcCnts, string pdCodes, string pdSubCodes) { throw new NotImplementedException(); }
-        public bool UpdatePrintStatus(DataTable rows, string printed) { throw new NotImplementedException(); }
-        public string LoadInterpretationStatus(string pdCode, string hoCode) { throw new NotImplementedException(); }
-        public DataTable GetInterPretation(string bmcSlno, string bmcCnt, string mastPdCode, string pdCode, char groupLevel, char verifiedOnly, string resultType) { throw new NotImplementedException(); }
-        public DataTable GetScanResultResultEntry(string bmcSlno, string bmcCnts, string mastPdCodes, string pdSubCodes, string hoCode, string lbCode, string mode) { throw new NotImplementedException(); }
-        public DataTable GetLabTechnicianSignatures(char kind) { throw new NotImplementedException(); }
-        public DataTable GetLabTechnician(string ltCode, string hoCode) { throw new NotImplementedException(); }
-        public DataTable getApprovedDocuser(string bmcSlno, string pdCodes) { throw new NotImplementedException(); }
-        public DataTable GetPreliminaryCheckedData(string bmcSlno, string pdSubCodes, string mode, string bmcCnts) { throw new NotImplementedException(); }
-        public DataTable GetMasterDataForMicrobiologyPrint(string bmcSlno, string bmcCnts, string pdSubCodes, string printFormat) { throw new NotImplementedException(); }
-        public DataTable GetOrganismDataForPrint(string mrcSlno) { throw new NotImplementedException(); }
-        public DataTable GetAntibioticsPrint(object mrcSlno) { throw new NotImplementedException(); }
-        public DataTable GetAntiBioticsPrintModified(object mrcSlno, char showHidden) { throw new NotImplementedException(); }
-        public string GetMicTypeFormat(string hoCode) { throw new NotImplementedException(); }
-        public MicrobiologyResultMaster GetExistingMicrobiologyResultType7(string bmcSlno, string bmcCnts, string pdCode) { throw new NotImplementedException(); }
+        private const string VerifiedSelect =
+            "SELECT r.BMCSLNO AS BmcSlno, b.BMNO AS BmNo, p.REPTYPE, p.PGCODE, r.PDSUBCODE, r.BMCCNT AS BmcCnt, r.SMC_SLNO, r.PDCODE," +
+            " r.TSC_RESULTHIDE, r.INTERPRINT AS InterPrint, r.TSC_PRINTED, b.PT_NO, pt.PT_NAME, b.BILL_DATE" +
+            " FROM TEST_RESULT r JOIN BILL b ON b.BMCSLNO = r.BMCSLNO JOIN PROCEDURE p ON p.PD_CODE = r.PDSUBCODE" +
+            " LEFT JOIN PATIENT pt ON pt.PT_NO = b.PT_NO WHERE r.TSC_CHECKED = 'Y' AND b.HO_CODE = @p0";
+
+        /// <summary>How many of the user's menu rights are the given one.</summary>
+        public int GetUserRightsCount(string hoCode, string userCode, string userName, string module, string menuType, string menuUniqueId)
+        {
+            return Convert.ToInt32(LabDb.Scalar("SELECT COUNT(*) FROM USER_MENU m JOIN USERS u ON u.UserCode = m.UserCode" +
+                " WHERE m.HO_CODE = @p0 AND m.UserCode = @p1 AND u.UserName = @p2 AND m.MODULE = @p3 AND m.MENUTYPE = @p4 AND m.CMENU_UNIQUEID = @p5",
+                hoCode, userCode, userName, module, menuType, menuUniqueId));
+        }
+
+        public DataTable GetVerifiedTestUsingSlno(string bmcSlnos, string pdCodes, string hoCode, string ptNo, string pdSubCodes)
+        {
+            return GetVerifiedTestUsingSlno(bmcSlnos, pdCodes, hoCode, ptNo, pdSubCodes, DateTime.MinValue, DateTime.MinValue);
+        }
+
+        /// <summary>The verified results of the hospital: of the bills, ordered tests, patient, tests and bill dates given (empty: any).</summary>
+        public DataTable GetVerifiedTestUsingSlno(string bmcSlnos, string pdCodes, string hoCode, string ptNo, string pdSubCodes, DateTime fromDate, DateTime toDate)
+        {
+            var values = new List<object> { hoCode };
+            string sql = VerifiedSelect + Filters(bmcSlnos, pdCodes, pdSubCodes, fromDate, toDate, values);
+            if (!string.IsNullOrEmpty(ptNo))
+            {
+                sql += " AND b.PT_NO = @p" + values.Count;
+                values.Add(ptNo);
+            }
+            return LabDb.Query(sql + " ORDER BY r.BMCSLNO, r.BMCCNT, p.SORT_ORDER", values.ToArray());
+        }
+
+        /// <summary>As GetVerifiedTestUsingSlno, with the patient found by mobile number instead of patient number.</summary>
+        public DataTable GetVerifiedTestUsingSlnoWithoutMRD(string bmcSlnos, string pdCodes, string hoCode, string ptNo, string pdSubCodes, DateTime fromDate, DateTime toDate, string mobileNo)
+        {
+            var values = new List<object> { hoCode };
+            string sql = VerifiedSelect + Filters(bmcSlnos, pdCodes, pdSubCodes, fromDate, toDate, values) + " AND pt.PT_MOBILE = @p" + values.Count;
+            values.Add(mobileNo);
+            return LabDb.Query(sql + " ORDER BY r.BMCSLNO, r.BMCCNT, p.SORT_ORDER", values.ToArray());
+        }
+
+        private static string Filters(string bmcSlnos, string pdCodes, string pdSubCodes, DateTime fromDate, DateTime toDate, List<object> values)
+        {
+            string sql = "";
+            if (!string.IsNullOrEmpty(bmcSlnos)) sql += " AND r.BMCSLNO IN " + LabDb.InList(bmcSlnos);
+            if (!string.IsNullOrEmpty(pdCodes)) sql += " AND r.PDCODE IN " + LabDb.InList(pdCodes);
+            if (!string.IsNullOrEmpty(pdSubCodes)) sql += " AND r.PDSUBCODE IN " + LabDb.InList(pdSubCodes);
+            if (fromDate != DateTime.MinValue)
+            {
+                sql += " AND date(b.BILL_DATE) >= @p" + values.Count;
+                values.Add(fromDate.ToString("yyyy-MM-dd"));
+            }
+            if (toDate != DateTime.MinValue)
+            {
+                sql += " AND date(b.BILL_DATE) <= @p" + values.Count;
+                values.Add(toDate.ToString("yyyy-MM-dd"));
+            }
+            return sql;
+        }
+
+        public string GetLabOutLet(string hoCode)
+        {
+            return Convert.ToString(LabDb.Scalar("SELECT LB_CODE FROM HOSPITAL WHERE MH_CODE = @p0", hoCode));
+        }
+
+        public LABParameterSettingDTO GetLabParameter(string hoCode, string lbCode)
+        {
+            var setting = new LABParameterSettingDTO { PanicResultAfterDRview = 'N' };
+            DataTable dt = LabDb.Query("SELECT * FROM LAB_PARAMETER WHERE HO_CODE = @p0 AND LB_CODE = @p1", hoCode, lbCode);
+            if (dt.Rows.Count == 0) return setting;
+            DataRow row = dt.Rows[0];
+            setting.EnableSrvceNosearch = Convert.ToString(row["ENABLESRVCENOSEARCH"]);
+            setting.PrintPageBreak = Convert.ToString(row["PRINTPAGEBREAK"]);
+            string panic = Convert.ToString(row["PANICRESULTAFTERDRVIEW"]);
+            setting.PanicResultAfterDRview = panic.Length > 0 ? panic[0] : 'N';
+            setting.ShowInterpretation = Convert.ToString(row["SHOWINTERPRETATION"]);
+            setting.CheckedUserForMacineResultPrint = Convert.ToString(row["CHECKEDUSERFORMACINERESULTPRINT"]);
+            return setting;
+        }
+
+        public string GetPgnorder(string pgCode)
+        {
+            return Convert.ToString(LabDb.Scalar("SELECT PGN_ORDER FROM PROCEDURE_GROUP WHERE PGCODE = @p0", pgCode));
+        }
+
+        /// <summary>Panic flag, doctor's view and verification of the tests, an unviewed panic result first.</summary>
+        public DataTable ConfirmPanicResultDoctorViewed(string bmcSlno, string bmcCnts, string pdCodes, string pdSubCodes)
+        {
+            return LabDb.Query("SELECT TSC_PANIC, TDC_DOCTORVIEW, TSC_CHECKED FROM TEST_RESULT WHERE BMCSLNO = @p0 AND BMCCNT IN " + LabDb.InList(bmcCnts) +
+                " AND PDSUBCODE IN " + LabDb.InList(pdSubCodes) + " ORDER BY TSC_PANIC DESC, TDC_DOCTORVIEW ASC", bmcSlno);
+        }
+
+        /// <summary>Sets the print status of the tests of each row (BmcSlno, BmcCnt, PdCode, PdSubCode; lists comma-separated).</summary>
+        public bool UpdatePrintStatus(DataTable rows, string printed)
+        {
+            foreach (DataRow row in rows.Rows)
+            {
+                LabDb.Execute("UPDATE TEST_RESULT SET TSC_PRINTED = @p0 WHERE BMCSLNO = @p1 AND BMCCNT IN " + LabDb.InList(Convert.ToString(row["BmcCnt"]).Replace(",", "','")) +
+                    " AND PDSUBCODE IN " + LabDb.InList(Convert.ToString(row["PdSubCode"]).Replace(",", "','")), printed, Convert.ToString(row["BmcSlno"]));
+            }
+            return true;
+        }
+
+        public string LoadInterpretationStatus(string pdCode, string hoCode)
+        {
+            return Convert.ToString(LabDb.Scalar("SELECT SHOW_INTERPRETATION FROM PROCEDURE WHERE PD_CODE = @p0", pdCode));
+        }
+
+        /// <summary>The interpretation text of the tests (of the group when groupLevel is Y) of the bill.</summary>
+        public DataTable GetInterPretation(string bmcSlno, string bmcCnt, string mastPdCode, string pdCode, char groupLevel, char verifiedOnly, string resultType)
+        {
+            return LabDb.Query("SELECT DISTINCT p.INTERPRETATION AS interepretation FROM PROCEDURE p JOIN TEST_RESULT r ON r.BMCSLNO = @p0 AND r." +
+                (groupLevel == 'Y' ? "PDCODE" : "PDSUBCODE") + " = p.PD_CODE" + (verifiedOnly == 'Y' ? " AND r.TSC_CHECKED = 'Y'" : "") +
+                " WHERE p.PD_CODE IN " + LabDb.InList(groupLevel == 'Y' ? mastPdCode : pdCode) + " AND p.INTERPRETATION IS NOT NULL", bmcSlno);
+        }
+
+        /// <summary>The formatted-form (R) result of the tests with its group, approving doctor and technician.</summary>
+        public DataTable GetScanResultResultEntry(string bmcSlno, string bmcCnts, string mastPdCodes, string pdSubCodes, string hoCode, string lbCode, string mode)
+        {
+            return LabDb.Query("SELECT r.TSC_ADDENDUMENTERED AS Tsc_Addendumentered, r.TSC_CHECKED, r.TSC_PRINTED, g.TESTGROUPNAME, p.NABL, p.PDC_DESC AS pdc_desc," +
+                " s.SRC_HTMLDATA, s.SCANDATA, s.IMPRESSION, s.SRC_RADDOCODE, d.DOC_NAME AS ApproveDoctor, d.DTC_DESC, r.LT_CODE" +
+                " FROM TEST_RESULT r JOIN SCAN_RESULT s ON s.BMCSLNO = r.BMCSLNO AND s.BMCCNT = r.BMCCNT AND s.PDCODE = r.PDSUBCODE" +
+                " JOIN PROCEDURE p ON p.PD_CODE = r.PDSUBCODE LEFT JOIN PROCEDURE_GROUP g ON g.PGCODE = p.PGCODE LEFT JOIN DOCTOR d ON d.DO_CODE = s.SRC_RADDOCODE" +
+                " WHERE r.BMCSLNO = @p0 AND r.BMCCNT IN " + LabDb.InList(bmcCnts) + " AND r.PDSUBCODE IN " + LabDb.InList(pdSubCodes), bmcSlno);
+        }
+
+        /// <summary>Signatures: 'D' of the doctors, 'L' of the technicians, each code as DO_CODE.</summary>
+        public DataTable GetLabTechnicianSignatures(char kind)
+        {
+            return LabDb.Query(kind == 'D'
+                ? "SELECT DO_CODE, SIG FROM DOCTOR WHERE SIG IS NOT NULL"
+                : "SELECT LT_CODE AS DO_CODE, SIG FROM LAB_TECHNICIAN WHERE SIG IS NOT NULL");
+        }
+
+        public DataTable GetLabTechnician(string ltCode, string hoCode)
+        {
+            return LabDb.Query("SELECT LT_CODE, LTC_DESC, LTC_QUALIFICATION, LTC_DESG FROM LAB_TECHNICIAN WHERE @p0 = '' OR LT_CODE = @p0", ltCode ?? "");
+        }
+
+        /// <summary>The doctor who approved the tests of the bill, and the first checking doctor.</summary>
+        public DataTable getApprovedDocuser(string bmcSlno, string pdCodes)
+        {
+            return LabDb.Query("SELECT r.APPROVE_DOCODE AS do_code, d.DOC_NAME AS doc_name, d.DOC_QUAL AS docqul, d.SPC_DESC AS spc_desc," +
+                " r.FCHKDOC, f.DOC_NAME AS FCHKNAME, f.DOC_QUAL AS FCHKQUAL, f.SPC_DESC AS FCHKSPEC" +
+                " FROM TEST_RESULT r LEFT JOIN DOCTOR d ON d.DO_CODE = r.APPROVE_DOCODE LEFT JOIN DOCTOR f ON f.DO_CODE = r.FCHKDOC" +
+                " WHERE r.BMCSLNO = @p0 AND (r.PDSUBCODE IN " + LabDb.InList(pdCodes) + " OR r.PDCODE IN " + LabDb.InList(pdCodes) + ")" +
+                " AND r.APPROVE_DOCODE IS NOT NULL LIMIT 1", bmcSlno);
+        }
+
+        /// <summary>The user who first checked the tests, with signature.</summary>
+        public DataTable GetPreliminaryCheckedData(string bmcSlno, string pdSubCodes, string mode, string bmcCnts)
+        {
+            return LabDb.Query("SELECT u.UserName AS FCHECKNAME, r.TSC_FCHECKUSCODE, u.SIG, u.LICNO AS FCHECKLICNO, u.QUALIFICATION AS FCHECKQUAL," +
+                " u.DESIGNATION AS FCHECKDESG, u.ALIASNAME FROM TEST_RESULT r JOIN USERS u ON u.UserCode = r.TSC_FCHECKUSCODE" +
+                " WHERE r.BMCSLNO = @p0 AND r.BMCCNT IN " + LabDb.InList(bmcCnts) + " AND r.PDSUBCODE IN " + LabDb.InList(pdSubCodes), bmcSlno);
+        }
+
+        /// <summary>The microbiology result of the tests with its test, group, specimen, checking doctor and technician.</summary>
+        public DataTable GetMasterDataForMicrobiologyPrint(string bmcSlno, string bmcCnts, string pdSubCodes, string printFormat)
+        {
+            return LabDb.Query("SELECT m.*, p.PDC_DESC AS TESTNAME, g.TESTGROUPNAME, s.SMC_DESC, d.DOC_NAME, d.DOC_QUAL, d.DTC_DESC," +
+                " r.TSC_CHECKED, r.TSC_PRINTED, r.LT_CODE FROM MICRO_RESULT m" +
+                " JOIN TEST_RESULT r ON r.BMCSLNO = m.BMCSLNO AND r.BMCCNT = m.BMCCNT AND r.PDSUBCODE = m.PD_CODE" +
+                " JOIN PROCEDURE p ON p.PD_CODE = m.PD_CODE LEFT JOIN PROCEDURE_GROUP g ON g.PGCODE = p.PGCODE" +
+                " LEFT JOIN SAMPLE s ON s.SMC_SLNO = r.SMC_SLNO LEFT JOIN DOCTOR d ON d.DO_CODE = m.MRC_CHECKDOCODE" +
+                " WHERE m.BMCSLNO = @p0 AND m.BMCCNT IN " + LabDb.InList(bmcCnts) + " AND m.PD_CODE IN " + LabDb.InList(pdSubCodes), bmcSlno);
+        }
+
+        public DataTable GetOrganismDataForPrint(string mrcSlno)
+        {
+            return LabDb.Query("SELECT ORGCODE, ORC_DESC, GROWTH, GROWTH_REMARKS FROM MICRO_ORGANISM WHERE MRC_SLNO = @p0 ORDER BY rowid", mrcSlno);
+        }
+
+        /// <summary>The antibiotics tried on the organisms of the result, hidden ones left out.</summary>
+        public DataTable GetAntibioticsPrint(object mrcSlno)
+        {
+            return GetAntiBioticsPrintModified(mrcSlno, 'N');
+        }
+
+        /// <summary>The antibiotics tried on the organisms of the result; hidden ones too when showHidden is Y.</summary>
+        public DataTable GetAntiBioticsPrintModified(object mrcSlno, char showHidden)
+        {
+            return LabDb.Query("SELECT a.*, o.ORC_DESC FROM MICRO_ANTIBIOTIC a LEFT JOIN MICRO_ORGANISM o ON o.MRC_SLNO = a.MRC_SLNO AND o.ORGCODE = a.OR_CODE" +
+                " WHERE a.MRC_SLNO = @p0" + (showHidden == 'Y' ? "" : " AND a.HIDDEN = 'N'") + " ORDER BY a.rowid", Convert.ToString(mrcSlno));
+        }
+
+        public string GetMicTypeFormat(string hoCode)
+        {
+            return Convert.ToString(LabDb.Scalar("SELECT MIC_TYPEFORMAT FROM HOSPITAL WHERE MH_CODE = @p0", hoCode));
+        }
+
+        /// <summary>The format-7 microbiology result of the test: stains and cells, and the agents found per organism.</summary>
+        public MicrobiologyResultMaster GetExistingMicrobiologyResultType7(string bmcSlno, string bmcCnts, string pdCode)
+        {
+            DataTable master = LabDb.Query("SELECT * FROM MICRO_RESULT WHERE BMCSLNO = @p0 AND BMCCNT IN " + LabDb.InList(bmcCnts) + " AND PD_CODE = @p1", bmcSlno, pdCode);
+            if (master.Rows.Count == 0) return null;
+            DataRow m = master.Rows[0];
+            var result = new MicrobiologyResultMaster
+            {
+                GramStainDesc = Convert.ToString(m["GramStain"]),
+                ZiehlNeelsenDesc = Convert.ToString(m["ZiehlNeelsen"]),
+                FlouresantStainDesc = Convert.ToString(m["FluorescentStain"]),
+                SpecialStainDesc = Convert.ToString(m["SpecialStain"]),
+                GradingDesc = Convert.ToString(m["Grading"]),
+                MicroscopyDesc = Convert.ToString(m["MICROSCOPY"]),
+                PusCellsDesc = Convert.ToString(m["PusCells"]),
+                EpithelialCellsDesc = Convert.ToString(m["EpithelialCells"]),
+            };
+            foreach (DataRow o in LabDb.Query("SELECT * FROM MICRO_ORGANISM WHERE MRC_SLNO = @p0 ORDER BY rowid", m["MRC_SLNO"]).Rows)
+            {
+                result.MicroAgentList.Add(new MicroAgentDetails
+                {
+                    Organism = Convert.ToString(o["ORGCODE"]),
+                    BetaLactamaseDesc = Convert.ToString(o["BetaLactamase"]),
+                    ESBLDesc = Convert.ToString(o["ESBL"]),
+                    ProbableContaminantDesc = Convert.ToString(o["ProbableContaminant"]),
+                    VREDesc = Convert.ToString(o["VRE"]),
+                    CarbapenemaseDesc = Convert.ToString(o["Carbapenemase"]),
+                    AMPCDesc = Convert.ToString(o["AMPC"]),
+                    MethicillinResistanceDesc = Convert.ToString(o["MethicillinResistance"]),
+                    MetallobetalactamaseDesc = Convert.ToString(o["Metallobetalactamase"]),
+                    InducibleClindamycinResistanceDesc = Convert.ToString(o["InducibleClindamycinResistance"]),
+                });
+            }
+            return result;
+        }
     }
 }
