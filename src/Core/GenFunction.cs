@@ -77,11 +77,12 @@ namespace Cylaza.Sysatro.CAS.Core
             return !string.IsNullOrEmpty(agent) && MobileAgent.IsMatch(agent);
         }
 
-        /// <summary>Registers the script to run when the given page has loaded.</summary>
+        /// <summary>Registers the script to run when the given page has loaded, in a script block of its own when addScriptTags.</summary>
         public void RunScript(object page, string script, bool addScriptTags)
         {
             Page p = (Page)page;
-            p.ClientScript.RegisterStartupScript(p.GetType(), "GenFunction" + script.GetHashCode(), script, addScriptTags);
+            p.ClientScript.RegisterStartupScript(p.GetType(), "GenFunction" + script.GetHashCode(),
+                addScriptTags ? "<script type=\"text/javascript\">" + script + "</script>" : script, false);
         }
     }
 }

@@ -234,5 +234,27 @@ namespace Cylaza.Sysatro.CAS.Domain
             }
             return result;
         }
+   
+        /// <summary>The patient, bill, referring doctor and sample of a report's header; the sample of the test when none is given.</summary>
+        public DataTable GetPatientInformation(string bmcSlno, string smcSlno, string pdSubCodes)
+        {
+            return LabDb.Query("SELECT pt.PT_NAME, pt.PT_AGE, pt.PT_SEX, pt.PT_NO, pt.PT_EMAIL, b.BMNO, b.BILL_DATE, d.DOC_NAME AS REF_DOCTOR," +
+                " s.SMC_SLNO, s.SMC_DESC, s.COLLECTED_AT, s.RECEIVED_AT," +
+                " (SELECT MAX(REPORT_TIME) FROM TEST_RESULT WHERE BMCSLNO = b.BMCSLNO AND (@p1 = '' OR SMC_SLNO = @p1)) AS REPORT_TIME" +
+                " FROM BILL b LEFT JOIN PATIENT pt ON pt.PT_NO = b.PT_NO LEFT JOIN DOCTOR d ON d.DO_CODE = b.REF_DOCODE" +
+                " LEFT JOIN SAMPLE s ON s.SMC_SLNO = CASE WHEN @p1 <> '' THEN @p1 ELSE (SELECT SMC_SLNO FROM TEST_RESULT WHERE BMCSLNO = b.BMCSLNO" +
+                " AND PDSUBCODE IN " + LabDb.InList(pdSubCodes) + " AND SMC_SLNO IS NOT NULL LIMIT 1) END WHERE b.BMCSLNO = @p0", bmcSlno, smcSlno ?? "");
+        }
+
+        /// <summary>The normal-value results of the tests of a bill, with their test, profile, group, range and technician.</summary>
+        public DataTable GetNormalValueResult(string bmcSlno, string bmcCnts, string pdSubCodes)
+        {
+            return LabDb.Query("SELECT r.BMCCNT, r.PDCODE, r.PDSUBCODE, p.PDC_DESC, mp.PDC_DESC AS PROFILE_DESC, g.TESTGROUPNAME, r.RESULT, p.UNIT," +
+                " p.REF_RANGE, p.LOW_VALUE, p.HIGH_VALUE, p.METHOD, r.REMARKS, p.INTERPRETATION, r.TSC_CHECKED, r.TSC_PRINTED, r.LT_CODE," +
+                " r.TSC_FCHECKUSCODE, u.UserName AS CHECKEDUSER FROM TEST_RESULT r JOIN PROCEDURE p ON p.PD_CODE = r.PDSUBCODE" +
+                " LEFT JOIN PROCEDURE mp ON mp.PD_CODE = r.PDCODE LEFT JOIN PROCEDURE_GROUP g ON g.PGCODE = p.PGCODE LEFT JOIN USERS u ON u.UserCode = r.TSC_FCHECKUSCODE" +
+                " WHERE r.BMCSLNO = @p0 AND r.BMCCNT IN " + LabDb.InList(bmcCnts) + " AND r.PDSUBCODE IN " + LabDb.InList(pdSubCodes) +
+                " ORDER BY g.PGN_ORDER, r.BMCCNT, p.SORT_ORDER", bmcSlno);
+        }
     }
 }

@@ -82,6 +82,15 @@ namespace LabResult.Tests
             }
         }
 
+        public static string Scalar(string dbPath, string sql)
+        {
+            using (var connection = new SqliteConnection("Data Source=" + dbPath + ";Version=3;"))
+            {
+                connection.Open();
+                using (var command = new SqliteCommand(sql, connection)) return Convert.ToString(command.ExecuteScalar());
+            }
+        }
+
         private static void Copy(string from, string to)
         {
             Directory.CreateDirectory(to);

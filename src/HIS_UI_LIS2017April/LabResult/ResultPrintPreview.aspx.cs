@@ -59,7 +59,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     dtPrintDataRes = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
-                        dtPrintDataRes = dtPrintDataRes.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                        dtPrintDataRes = new DataView(dtPrintDataRes, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                     }
                 }
 
@@ -114,7 +114,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     dtPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
-                        dtPrintData = dtPrintData.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                        dtPrintData = new DataView(dtPrintData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                     }
                 }
                 if (dtPrintData.Columns.IndexOf("SMC_SLNO") <= 0)
@@ -146,7 +146,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     dtPrintDuplicateData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
-                        dtPrintDuplicateData = dtPrintDuplicateData.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                        dtPrintDuplicateData = new DataView(dtPrintDuplicateData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                     }
                 }
                 if (dtPrintDuplicateData.Columns.IndexOf("SMC_SLNO") <= 0)
@@ -190,7 +190,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     dtMailPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
-                        dtMailPrintData = dtMailPrintData.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                        dtMailPrintData = new DataView(dtMailPrintData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                     }
                 }
                 if (dtMailPrintData.Columns.IndexOf("SMC_SLNO") <= 0)
@@ -227,7 +227,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     dtcombinedPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), Request["PtNo"], Request["PdcodeSub"], FromDate, ToDate);
                     if (intUserRightCount == 0)
                     {
-                        dtcombinedPrintData = dtcombinedPrintData.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                        dtcombinedPrintData = new DataView(dtcombinedPrintData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                     }
                 }
                 if (dtcombinedPrintData.Columns.IndexOf("SMC_SLNO") <= 0)
@@ -313,7 +313,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     }
                     if (intUserRightCount == 0)
                     {
-                        dtPrintDataRes_ = dtPrintDataRes_.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                        dtPrintDataRes_ = new DataView(dtPrintDataRes_, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                     }
                 }
 
@@ -380,7 +380,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Request["HoCode"].ToString().Trim(), "", pdcodesub);
                         if (intUserRightCount == 0)
                         {
-                            dtPrintDataRes_ = dtPrintDataRes_.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                            dtPrintDataRes_ = new DataView(dtPrintDataRes_, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                         }
                     }
 
@@ -472,7 +472,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, "", strHoCode.ToString().Trim(), "", "");
                         if (intUserRightCount == 0)
                         {
-                            dtPrintDataRes_ = dtPrintDataRes_.Select("[TSC_RESULTHIDE]='N'").CopyToDataTable();
+                            dtPrintDataRes_ = new DataView(dtPrintDataRes_, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
                         }
                     }
 
