@@ -450,6 +450,16 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                         _FileData = _FileData.Replace("[Lab]", "");
                         _FileData = _FileData.Replace("[LabCol]", "");
                         _FileData = _FileData.Replace("[LabNo]", "");
+                        _FileData = _FileData.Replace("[Comments]", "");
+                        _FileData = _FileData.Replace("[ResultStatus]", "");
+                        _FileData = _FileData.Replace("[ResultHead]", "");
+                        _FileData = _FileData.Replace("[Resultcol]", "");
+                        _FileData = _FileData.Replace("[Isolation]", "");
+                        _FileData = _FileData.Replace("[IsolationHead]", "");
+                        _FileData = _FileData.Replace("[IsolationCol]", "");
+                        _FileData = _FileData.Replace("[culturename]", "");
+                        _FileData = _FileData.Replace("[tdcolculturename]", "");
+                        _FileData = _FileData.Replace("[culturehead]", "");
                         _FileData = _FileData.Replace("[datafluidtype]", "");
                         _FileData = _FileData.Replace("[tdfluidtype]", "");
                         _FileData = _FileData.Replace("[tdcolfluidtype]", "");
@@ -636,6 +646,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                         _FileData = _FileData.Replace("Remarks :", "");
                     }
                     _FileData = _FileData.Replace("[GrowthRemarks]", growthRemark);
+                    _FileData = _FileData.Replace("[GrowthReport]", "");
                     z = dtorganism.Select("[ORC_DESC] IS NOT NULL").Count();
                 }
 
@@ -1861,6 +1872,8 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                             _FileData = _FileData.Replace("[Sensitivity]", "<br /><br /><sup>*</sup><i><b>Sensitivity Code :- </b></i><b>R</b>-Resistive,<b>S</b>-Sensitive,<b>I/MS</b>-IntermediateSensitive, Min.Zone in <b>mm</b>");
                         else
                             _FileData = _FileData.Replace("[SensitivityDetail]", "<sup>*</sup><i><b>Sensitivity Code :- </b></i><b>R</b>-Resistant,<b>S</b>-Sensitive,<b>MS</b>-Moderately Sensitive.");
+                        _FileData = _FileData.Replace("[Sensitivity]", "");
+                        _FileData = _FileData.Replace("[SensitivityDetail]", "");
                     }
                     else
                     {

@@ -154,7 +154,7 @@ namespace Cylaza.Sysatro.CAS.Domain
                 " r.FCHKDOC, f.DOC_NAME AS FCHKNAME, f.DOC_QUAL AS FCHKQUAL, f.SPC_DESC AS FCHKSPEC" +
                 " FROM TEST_RESULT r LEFT JOIN DOCTOR d ON d.DO_CODE = r.APPROVE_DOCODE LEFT JOIN DOCTOR f ON f.DO_CODE = r.FCHKDOC" +
                 " WHERE r.BMCSLNO = @p0 AND (r.PDSUBCODE IN " + LabDb.InList(pdCodes) + " OR r.PDCODE IN " + LabDb.InList(pdCodes) + ")" +
-                " AND r.APPROVE_DOCODE IS NOT NULL LIMIT 1", bmcSlno);
+                " ORDER BY r.APPROVE_DOCODE IS NULL LIMIT 1", bmcSlno);
         }
 
         /// <summary>The user who first checked the tests, with signature.</summary>
@@ -181,16 +181,29 @@ namespace Cylaza.Sysatro.CAS.Domain
             return LabDb.Query("SELECT ORGCODE, ORC_DESC, GROWTH, GROWTH_REMARKS FROM MICRO_ORGANISM WHERE MRC_SLNO = @p0 ORDER BY rowid", mrcSlno);
         }
 
-        /// <summary>The antibiotics tried on the organisms of the result, hidden ones left out.</summary>
+        /// <summary>The antibiotics tried on the organisms of the result, hidden ones left out: one row an antibiotic,
+        /// MRC_SEN1..4, MRC_MIC1..4, MRN_ZONE1..4 of the organisms in their order.</summary>
         public DataTable GetAntibioticsPrint(object mrcSlno)
         {
-            return GetAntiBioticsPrintModified(mrcSlno, 'N');
+            string columns = "";
+            for (int n = 1; n <= 4; n++)
+            {
+                columns += ", MAX(CASE WHEN o.N = " + n + " THEN a.SENSITIVITY END) AS MRC_SEN" + n + ", MAX(CASE WHEN o.N = " + n + " THEN a.MIC END) AS MRC_MIC" + n +
+                    ", MAX(CASE WHEN o.N = " + n + " THEN a.ZONE END) AS MRN_ZONE" + n;
+            }
+            return LabDb.Query("SELECT MIN(a.OR_CODE) AS OR_CODE, MIN(o.ORC_DESC) AS ORC_DESC, a.ANC_DESC, MIN(a.ANC_MINIMUM) AS ANC_MINIMUM" + columns +
+                ", MAX(a.AOC_SENSRANGE) AS AOC_SENSRANGE, MAX(a.AOC_MODERANGE) AS AOC_MODERANGE, MAX(a.AOC_RESIRANGE) AS AOC_RESIRANGE FROM MICRO_ANTIBIOTIC a" +
+                " JOIN (SELECT MRC_SLNO, ORGCODE, ORC_DESC, (SELECT COUNT(*) FROM MICRO_ORGANISM p WHERE p.MRC_SLNO = m.MRC_SLNO AND p.rowid <= m.rowid) AS N" +
+                " FROM MICRO_ORGANISM m) o ON o.MRC_SLNO = a.MRC_SLNO AND o.ORGCODE = a.OR_CODE" +
+                " WHERE a.MRC_SLNO = @p0 AND a.HIDDEN = 'N' GROUP BY a.ANC_DESC ORDER BY MIN(a.rowid)", Convert.ToString(mrcSlno));
         }
 
-        /// <summary>The antibiotics tried on the organisms of the result; hidden ones too when showHidden is Y.</summary>
+        /// <summary>The antibiotics tried on each organism of the result (MRC_SEN1, MRC_MIC1, MRN_ZONE1); hidden ones too when showHidden is Y.</summary>
         public DataTable GetAntiBioticsPrintModified(object mrcSlno, char showHidden)
         {
-            return LabDb.Query("SELECT a.*, o.ORC_DESC FROM MICRO_ANTIBIOTIC a LEFT JOIN MICRO_ORGANISM o ON o.MRC_SLNO = a.MRC_SLNO AND o.ORGCODE = a.OR_CODE" +
+            return LabDb.Query("SELECT a.OR_CODE, o.ORC_DESC, a.ANC_DESC, a.ANC_MINIMUM, a.SENSITIVITY AS MRC_SEN1, a.MIC AS MRC_MIC1, a.ZONE AS MRN_ZONE1," +
+                " NULL AS MRC_SEN2, NULL AS MRC_MIC2, NULL AS MRN_ZONE2, NULL AS MRC_SEN3, NULL AS MRC_MIC3, NULL AS MRN_ZONE3, NULL AS MRC_SEN4, NULL AS MRC_MIC4, NULL AS MRN_ZONE4," +
+                " a.AOC_SENSRANGE, a.AOC_MODERANGE, a.AOC_RESIRANGE FROM MICRO_ANTIBIOTIC a LEFT JOIN MICRO_ORGANISM o ON o.MRC_SLNO = a.MRC_SLNO AND o.ORGCODE = a.OR_CODE" +
                 " WHERE a.MRC_SLNO = @p0" + (showHidden == 'Y' ? "" : " AND a.HIDDEN = 'N'") + " ORDER BY a.rowid", Convert.ToString(mrcSlno));
         }
 
@@ -235,6 +248,13 @@ namespace Cylaza.Sysatro.CAS.Domain
             return result;
         }
    
+        /// <summary>The addenda entered after the result of the tests (lists comma-separated).</summary>
+        public DataTable GetAddendum(string bmcSlno, string bmcCnts, string pdCodes)
+        {
+            return LabDb.Query("SELECT ADDENDUM, ENTERED_BY, ENTERED_AT FROM ADDENDUM WHERE BMCSLNO = @p0 AND BMCCNT IN " + LabDb.InList(bmcCnts.Replace(",", "','")) +
+                " AND PDCODE IN " + LabDb.InList(pdCodes.Replace(",", "','")) + " ORDER BY ENTERED_AT", bmcSlno);
+        }
+
         /// <summary>The patient, bill, referring doctor and sample of a report's header; the sample of the test when none is given.</summary>
         public DataTable GetPatientInformation(string bmcSlno, string smcSlno, string pdSubCodes)
         {

@@ -828,7 +828,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
 
                     if (strMultiIP != "")
                     {
-                        sqr = strMultiIP + "/Labresult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=" + dtFormatted.Rows[0]["pdcode"] + "&BmcSlno=" + dtRep1.Rows[jj]["bmcslno"] + "&Mode=P&HoCode=" + Session["HoCode"] + "&uscode=" + Session["usercode"] + "&NABL=" + Request["NABL"];
+                        sqr = strMultiIP + "/LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=" + dtFormatted.Rows[0]["pdcode"] + "&BmcSlno=" + dtRep1.Rows[jj]["bmcslno"] + "&Mode=P&HoCode=" + Session["HoCode"] + "&uscode=" + Session["usercode"] + "&NABL=" + Request["NABL"];
                         sqr = sqr + "&Session=" + _genFun.GetHMACSHA256(Convert.ToString(dtFormatted.Rows[0]["pdcode"]) + rowBmcslno, "ElAPISession", true);
 
                         qRCodeGen = new QRCoder.QRCodeGenerator();

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Web;
 using Xunit;
 
 namespace LabResult.Tests
@@ -47,7 +46,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
 
         private string Open(string user, string code, string go)
         {
-            return _site.Get("his/Open.aspx?HoCode=H1&UserCode=" + code + "&UserName=" + user + "&Go=" + HttpUtility.UrlEncode(go));
+            return _site.Get("his/Open.aspx?HoCode=H1&UserCode=" + code + "&UserName=" + user + "&Go=" + Uri.EscapeDataString(go));
         }
 
         private static string Hmac(string text)
@@ -65,7 +64,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
                 aes.IV = Encoding.UTF8.GetBytes(Regex.Match(config, "key=\"ApiAesIV\" value=\"([^\"]+)\"").Groups[1].Value);
                 byte[] plain = Encoding.UTF8.GetBytes(text);
                 using (ICryptoTransform encryptor = aes.CreateEncryptor())
-                    return HttpUtility.UrlEncode(Convert.ToBase64String(encryptor.TransformFinalBlock(plain, 0, plain.Length)));
+                    return Uri.EscapeDataString(Convert.ToBase64String(encryptor.TransformFinalBlock(plain, 0, plain.Length)));
             }
         }
 
@@ -166,8 +165,8 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
             using (var site = new Site(PrintSite.Rows, c => c.Replace("\"ShowUrlInSMS\" value=\"N\"", "\"ShowUrlInSMS\" value=\"Y\"").Replace("value=\"&amp;\"", "value=\"|\"")))
             {
                 string link = "SMSLinkView|bmcslno=B1|x=|HoCode=H1|uscode=U1|Session=";
-                Assert.Contains("Thyrotropin", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + HttpUtility.UrlEncode(link + Hmac("B1"))));
-                Assert.Contains("Authentication failed. Invalid Session", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + HttpUtility.UrlEncode(link + Hmac("B2"))));
+                Assert.Contains("Thyrotropin", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + Uri.EscapeDataString(link + Hmac("B1"))));
+                Assert.Contains("Authentication failed. Invalid Session", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + Uri.EscapeDataString(link + Hmac("B2"))));
             }
         }
 

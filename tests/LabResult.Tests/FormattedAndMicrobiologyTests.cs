@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Xunit;
+
+namespace LabResult.Tests
+{
+    /// <summary>The site with formatted-form (R) and microbiology (M) results.</summary>
+    public sealed class FormattedSite : IDisposable
+    {
+        public readonly Site Site = new Site(@"
+INSERT INTO HOSPITAL VALUES ('H1', 'Test Hospital', '', 'LB1', '0');
+INSERT INTO LAB_PARAMETER VALUES ('H1', 'LB1', 'N', 'N', 'N', 'N', 'N');
+INSERT INTO USERS (UserCode, UserName) VALUES ('U1', 'ADMIN');
+INSERT INTO USER_MENU VALUES ('H1', 'U1', 'LR', 'S', 'SIGNATURE');
+INSERT INTO DOCTOR VALUES ('D1', 'Dr. Rao', 'DMRD', 'Radiology', 'Radiologist', NULL), ('D2', 'Dr. Broken', 'MD', 'Radiology', 'Radiologist', X'00010203');
+INSERT INTO PATIENT VALUES ('P1', 'Ravi Kumar', '45 Y', 'M', NULL, NULL);
+INSERT INTO BILL VALUES ('B1', 'OP1', 'H1', 'P1', '2026-04-01 10:00:00', NULL), ('B2', 'OP2', 'H1', 'P1', '2026-04-02 10:00:00', NULL);
+INSERT INTO PROCEDURE_GROUP VALUES ('G1', 'RADIOLOGY', 1), ('G2', 'MICROBIOLOGY', 2);
+INSERT INTO PROCEDURE (PD_CODE, PDC_DESC, PGCODE, REPTYPE, NABL, SORT_ORDER) VALUES ('XR', 'Chest X-Ray', 'G1', 'R', 'Y', 1), ('US', 'USG Abdomen', 'G1', 'R', 'N', 2),
+  ('BC', 'Blood Culture', 'G2', 'M', 'Y', 3), ('UC', 'Urine Culture', 'G2', 'M', 'Y', 4);
+INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, TSC_CHECKED, TSC_PRINTED, TSC_ADDENDUMENTERED, APPROVE_DOCODE) VALUES
+  ('B1', '1', 'XR', 'XR', 'Y', 'Y', 'Y', 'D1'), ('B1', '2', 'US', 'US', 'Y', 'N', 'N', 'D2'), ('B2', '1', 'BC', 'BC', 'Y', 'N', 'N', 'D1'), ('B2', '2', 'UC', 'UC', 'Y', 'N', 'N', 'D1');
+INSERT INTO SCAN_RESULT VALUES ('B1', '1', 'XR', '<p>Lung fields are clear.</p>', 'Y', 'Normal chest.', 'D1'),
+  ('B1', '2', 'US', '{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Liver is \b normal\b0  in size.\par}', 'N', '{\rtf1\ansi Normal study.\par}', NULL);
+INSERT INTO ADDENDUM VALUES ('B1', '1', 'XR', 'No change since 2025.', 'Dr. Rao', '2026-04-02 09:00:00');
+INSERT INTO MICRO_RESULT (MRC_SLNO, BMCSLNO, BMCCNT, PD_CODE, MIC_DESC, MRC_LABNO, MRC_SMEAR, MRC_CULTUREREPORT, MRC_CHECKDOCODE) VALUES
+  ('M1', 'B2', '1', 'BC', 'Aerobic culture', 'MB1', '<5 pus cells', 'Growth of E. coli', 'D1'),
+  ('M2', 'B2', '2', 'UC', 'Aerobic culture', 'MB2', NULL, 'Sterile after 48 hours', 'D1');
+INSERT INTO MICRO_ORGANISM (MRC_SLNO, ORGCODE, ORC_DESC, GROWTH) VALUES ('M1', 'ECOL', 'Escherichia coli', 'Heavy growth'), ('M2', 'NGRO', 'No growth', 'No growth');
+INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIVITY, HIDDEN) VALUES
+  ('M1', 'ECOL', 'Meropenem', '1', 'S', 'N'), ('M1', 'ECOL', 'Ciprofloxacin', '2', 'R', 'N'), ('M1', 'ECOL', 'Colistin', '3', 'S', 'Y');",
+            c => c.Replace("\"HideGrowthDetailsInMicrobiologyPrint\" value=\"0\"", "\"HideGrowthDetailsInMicrobiologyPrint\" value=\"1\""));
+
+        public FormattedSite()
+        {
+            Site.Execute(Path.Combine(Site.Root, "App_Data", "lab.db"), "UPDATE HOSPITAL SET MultiStaticIP = '" + Site.BaseUrl.TrimEnd('/') + "'");
+        }
+
+        public void Dispose()
+        {
+            Site.Dispose();
+        }
+    }
+
+    public class FormattedAndMicrobiologyTests : IClassFixture<FormattedSite>
+    {
+        private readonly Site _site;
+
+        public FormattedAndMicrobiologyTests(FormattedSite formattedSite)
+        {
+            _site = formattedSite.Site;
+        }
+
+        private string Open(string go)
+        {
+            return _site.Get("his/Open.aspx?HoCode=H1&UserCode=U1&UserName=ADMIN&Go=" + Uri.EscapeDataString(go));
+        }
+
+        [Fact]
+        public void FormattedFormReportsShowHtmlAndRtfResultsWithImpressionAndAddendum()
+        {
+            string html = Open("Page=ResultDuplicatePrint&bmcslno=B1&Pdcode=XR,US&PrintStat=D");
+            Assert.Contains("<b><u>RADIOLOGY(DUPLICATE)</u></b><br /><b>Chest X-Ray</b> <span class=\"NablLogo\">", html);
+            Assert.Contains("<p>Lung fields are clear.</p>", html);
+            Assert.Contains("Impression : </b>Normal chest.", html);
+            Assert.Contains("<b>Addendum :</b> No change since 2025.", html);
+            Assert.Contains("Liver is <strong>normal</strong> in size.", html);
+            Assert.Contains("Normal study.", html);
+            Assert.Contains("<span class=\"NablLogoHide\">", html);
+        }
+
+        [Fact]
+        public void TheQrCodeOfAFormattedReportOpensThatReport()
+        {
+            string html = Open("Page=ResultPreview&bmcslno=B1&Pdcode=XR");
+            string link = _site.BaseUrl + "LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=XR&BmcSlno=B1&Mode=P&HoCode=H1&uscode=U1&NABL=";
+            using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("ElAPISession")))
+                link += "&Session=" + BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes("XRB1"))).Replace("-", "").ToLowerInvariant();
+            var qr = new QRCoder.Base64QRCode(new QRCoder.QRCodeGenerator().CreateQrCode(link, QRCoder.QRCodeGenerator.ECCLevel.L));
+            Assert.Contains("<img class='clsimgQrcode' src='data:image//png;base64," + qr.GetGraphic(2) + "'/>", html);
+            string report = _site.Client.GetStringAsync(link).Result;
+            Assert.Contains("<p>Lung fields are clear.</p>", report);
+            Assert.DoesNotContain("Invalid Session", report);
+        }
+
+        [Fact]
+        public void AnInvalidSignatureImageIsLeftOutAndTheNameKept()
+        {
+            string html = Open("Page=ResultPreview&bmcslno=B1&Pdcode=US");
+            Assert.Contains("Dr. Broken", html);
+            Assert.DoesNotContain("imgSignature", html);
+        }
+
+        [Fact]
+        public void AMicrobiologyReportShowsOrganismsAndTheAntibioticTable()
+        {
+            string html = Open("Page=ResultPreview&bmcslno=B2&Pdcode=BC");
+            Assert.Contains("<li>Escherichia coli</li>", html);
+            Assert.Contains("ANTIBIOTIC SENSITIVITY", html);
+            Assert.Contains(">Meropenem<", html);
+            Assert.Contains(">Ciprofloxacin<", html);
+            Assert.DoesNotContain("Colistin", html);
+            Assert.Contains("&lt;5 pus cells", html);
+        }
+
+        [Fact]
+        public void ACultureWithNoGrowthReportsItWithoutOrganisms()
+        {
+            string html = Open("Page=ResultPreview&bmcslno=B2&Pdcode=UC");
+            Assert.Contains("Sterile after 48 hours", html);
+            Assert.DoesNotContain("Organisms Isolated", html);
+            Assert.DoesNotContain("ANTIBIOTIC SENSITIVITY", html);
+        }
+    }
+}
