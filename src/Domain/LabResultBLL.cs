@@ -255,6 +255,13 @@ namespace Cylaza.Sysatro.CAS.Domain
                 " AND PDCODE IN " + LabDb.InList(pdCodes.Replace(",", "','")) + " ORDER BY ENTERED_AT", bmcSlno);
         }
 
+        /// <summary>The parameters of the multi-parameter results of the tests of a bill (a parameter, its result, unit and range).</summary>
+        public DataTable GetResultParameters(string bmcSlno, string bmcCnts, string pdCodes)
+        {
+            return LabDb.Query("SELECT PDCODE, PARAMETER, RESULT, UNIT, REF_RANGE FROM RESULT_PARAMETER WHERE BMCSLNO = @p0 AND BMCCNT IN " + LabDb.InList(bmcCnts) +
+                " AND PDCODE IN " + LabDb.InList(pdCodes) + " ORDER BY BMCCNT, SORT_ORDER", bmcSlno);
+        }
+
         /// <summary>The patient, bill, referring doctor and sample of a report's header; the sample of the test when none is given.</summary>
         public DataTable GetPatientInformation(string bmcSlno, string smcSlno, string pdSubCodes)
         {
