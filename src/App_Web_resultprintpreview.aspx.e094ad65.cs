@@ -418,6 +418,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             FileData = FileData.Replace("[ApprovedBY]", "");
             FileData = FileData.Replace("[ApprovDocDesignation]", "");
             FileData = FileData.Replace("[ApprovedBYTag]", "");
+            FileData = FileData.Replace("[FirstSignature]", "");
+            FileData = FileData.Replace("[FirstApprovedBY]", "");
+            FileData = FileData.Replace("[FirstApproveDocQualification]", "");
+            FileData = FileData.Replace("[FirstApprovDocDesignation]", "");
         }
     }
 

@@ -50,10 +50,10 @@ namespace Cylaza.Sysatro.CAS.Domain
                 return command.ExecuteNonQuery();
         }
 
-        /// <summary>A list of the callers (a','b or 'a','b) as the SQL list ('a','b').</summary>
+        /// <summary>A list of the callers (a,b or a','b or 'a','b) as the SQL list ('a','b').</summary>
         public static string InList(string list)
         {
-            return "('" + (list ?? "").Trim().Trim('\'') + "')";
+            return "('" + (list ?? "").Trim().Trim('\'').Replace("','", ",").Replace(",", "','") + "')";
         }
     }
 }

@@ -105,8 +105,8 @@ namespace Cylaza.Sysatro.CAS.Domain
         {
             foreach (DataRow row in rows.Rows)
             {
-                LabDb.Execute("UPDATE TEST_RESULT SET TSC_PRINTED = @p0 WHERE BMCSLNO = @p1 AND BMCCNT IN " + LabDb.InList(Convert.ToString(row["BmcCnt"]).Replace(",", "','")) +
-                    " AND PDSUBCODE IN " + LabDb.InList(Convert.ToString(row["PdSubCode"]).Replace(",", "','")), printed, Convert.ToString(row["BmcSlno"]));
+                LabDb.Execute("UPDATE TEST_RESULT SET TSC_PRINTED = @p0 WHERE BMCSLNO = @p1 AND BMCCNT IN " + LabDb.InList(Convert.ToString(row["BmcCnt"])) +
+                    " AND PDSUBCODE IN " + LabDb.InList(Convert.ToString(row["PdSubCode"])), printed, Convert.ToString(row["BmcSlno"]));
             }
             return true;
         }
@@ -154,7 +154,7 @@ namespace Cylaza.Sysatro.CAS.Domain
                 " r.FCHKDOC, f.DOC_NAME AS FCHKNAME, f.DOC_QUAL AS FCHKQUAL, f.SPC_DESC AS FCHKSPEC" +
                 " FROM TEST_RESULT r LEFT JOIN DOCTOR d ON d.DO_CODE = r.APPROVE_DOCODE LEFT JOIN DOCTOR f ON f.DO_CODE = r.FCHKDOC" +
                 " WHERE r.BMCSLNO = @p0 AND (r.PDSUBCODE IN " + LabDb.InList(pdCodes) + " OR r.PDCODE IN " + LabDb.InList(pdCodes) + ")" +
-                " ORDER BY r.APPROVE_DOCODE IS NULL LIMIT 1", bmcSlno);
+                " AND r.APPROVE_DOCODE IS NOT NULL LIMIT 1", bmcSlno);
         }
 
         /// <summary>The user who first checked the tests, with signature.</summary>
@@ -251,8 +251,8 @@ namespace Cylaza.Sysatro.CAS.Domain
         /// <summary>The addenda entered after the result of the tests (lists comma-separated).</summary>
         public DataTable GetAddendum(string bmcSlno, string bmcCnts, string pdCodes)
         {
-            return LabDb.Query("SELECT ADDENDUM, ENTERED_BY, ENTERED_AT FROM ADDENDUM WHERE BMCSLNO = @p0 AND BMCCNT IN " + LabDb.InList(bmcCnts.Replace(",", "','")) +
-                " AND PDCODE IN " + LabDb.InList(pdCodes.Replace(",", "','")) + " ORDER BY ENTERED_AT", bmcSlno);
+            return LabDb.Query("SELECT ADDENDUM, ENTERED_BY, ENTERED_AT FROM ADDENDUM WHERE BMCSLNO = @p0 AND BMCCNT IN " + LabDb.InList(bmcCnts) +
+                " AND PDCODE IN " + LabDb.InList(pdCodes) + " ORDER BY ENTERED_AT", bmcSlno);
         }
 
         /// <summary>The parameters of the multi-parameter results of the tests of a bill (a parameter, its result, unit and range).</summary>
