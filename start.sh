@@ -19,6 +19,8 @@ if [ ! -f "$SITE/App_Data/lab.db" ] && [ -f "$repo/src/App_Data/schema.sql" ]; t
   [ -f "$repo/stubs/sample-data.sql" ] && sqlite3 "$SITE/App_Data/lab.db" < "$repo/stubs/sample-data.sql"
 fi
 ln -sfn "$repo/stubs/his" "$SITE/his"
+mail=$(sed -n 's/.*pickupDirectoryLocation="\([^"]*\)".*/\1/p' "$SITE/web.config")
+[ -z "$mail" ] || mkdir -p "$mail"
 
 run=$(mktemp -d)
 cat > "$run/nginx.conf" <<CONF
