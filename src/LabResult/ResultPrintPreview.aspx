@@ -21,7 +21,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" EnablePartialRendering="false" />
         <asp:Label ID="LBLerror" runat="server" Visible="false" ForeColor="Red"
             Text="A panic result of this report has not been viewed by the doctor yet: it is shown but not marked printed." />
-        <div id="divNoData" runat="server" style="display:none">No verified results found.</div>
+        <div id="divNoData" runat="server" style="display:none">No data to print.</div>
         <div id="PrintAreaDiv" runat="server"></div>
     </form>
 </body>

@@ -63,7 +63,7 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
             string both = Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/04/2026&DateTo=31/05/2026");
             Assert.Contains("11.9", both);
             Assert.Contains("14.2", both);
-            Assert.Contains("<div id=\"divNoData\">No verified results found.</div>", Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/06/2026&DateTo=30/06/2026"));
+            Assert.Contains("<div id=\"divNoData\">No data to print.</div>", Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/06/2026&DateTo=30/06/2026"));
         }
     }
 }

@@ -108,7 +108,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         public void ABillWithoutVerifiedResultsShowsNoData()
         {
             string html = Open("CLERK", "U2", "Page=ResultPreview&bmcslno=B4&Pdcode=HB");
-            Assert.Contains("<div id=\"divNoData\">No verified results found.</div>", html);
+            Assert.Contains("<div id=\"divNoData\">No data to print.</div>", html);
             Assert.DoesNotContain("Haemoglobin", html);
         }
 
@@ -140,7 +140,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
             string html = _site.Get(url + "&Mobileno=900");
             Assert.Contains("18.2", html);
             Assert.DoesNotContain("Thyrotropin", html);
-            Assert.Contains("<div id=\"divNoData\">No verified results found.</div>", _site.Get(url + "&Mobileno=901"));
+            Assert.Contains("<div id=\"divNoData\">No data to print.</div>", _site.Get(url + "&Mobileno=901"));
         }
 
         [Fact]

@@ -73,6 +73,20 @@ namespace LabResult.Tests
             return Client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>Signs in through his/Open.aspx, handing over the DataTable as the form field of its name, and opens the page with go.</summary>
+        public string Open(string go, System.Data.DataTable table)
+        {
+            var xml = new StringWriter();
+            table.WriteXml(xml, System.Data.XmlWriteMode.WriteSchema);
+            var form = new FormUrlEncodedContent(new[]
+            {
+                new System.Collections.Generic.KeyValuePair<string, string>("HoCode", "H1"), new System.Collections.Generic.KeyValuePair<string, string>("UserCode", "U1"),
+                new System.Collections.Generic.KeyValuePair<string, string>("UserName", "ADMIN"), new System.Collections.Generic.KeyValuePair<string, string>("Go", go),
+                new System.Collections.Generic.KeyValuePair<string, string>(table.TableName, xml.ToString()),
+            });
+            return Client.PostAsync(BaseUrl + "his/Open.aspx", form).Result.Content.ReadAsStringAsync().Result;
+        }
+
         public static void Execute(string dbPath, string sql)
         {
             using (var connection = new SqliteConnection("Data Source=" + dbPath + ";Version=3;"))
