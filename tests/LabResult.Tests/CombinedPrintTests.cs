@@ -4,9 +4,9 @@ using Xunit;
 
 namespace LabResult.Tests
 {
-    public sealed class CombinedSite : IDisposable
+    public sealed class CombinedSite : SiteFixture
     {
-        public readonly Site Site = new Site(@"
+        public CombinedSite() : base(@"
 INSERT INTO HOSPITAL VALUES ('H1', 'Test Hospital', '', 'LB1', '0');
 INSERT INTO LAB_PARAMETER VALUES ('H1', 'LB1', 'N', 'N', 'N', 'N', 'N');
 INSERT INTO USERS (UserCode, UserName) VALUES ('U1', 'ADMIN');
@@ -18,11 +18,8 @@ INSERT INTO PROCEDURE (PD_CODE, PDC_DESC, PGCODE, REPTYPE, UNIT, REF_RANGE, SORT
 INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT) VALUES ('B1', '1', 'HB', 'HB', '14.2'), ('B1', '2', 'BC', 'BC', NULL), ('B2', '1', 'HB', 'HB', '11.9');
 INSERT INTO MICRO_RESULT (MRC_SLNO, BMCSLNO, BMCCNT, PD_CODE, MIC_DESC, MRC_CULTUREREPORT) VALUES ('M1', 'B1', '2', 'BC', 'Aerobic culture', 'Growth of E. coli');
 INSERT INTO MICRO_ORGANISM (MRC_SLNO, ORGCODE, ORC_DESC, GROWTH) VALUES ('M1', 'ECOL', 'Escherichia coli', 'Heavy growth');
-INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIVITY, HIDDEN) VALUES ('M1', 'ECOL', 'Meropenem', '1', 'S', 'N');");
-
-        public void Dispose()
+INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIVITY, HIDDEN) VALUES ('M1', 'ECOL', 'Meropenem', '1', 'S', 'N');")
         {
-            Site.Dispose();
         }
     }
 
@@ -35,15 +32,10 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
             _site = combinedSite.Site;
         }
 
-        private string Open(string go)
-        {
-            return _site.Get("his/Open.aspx?HoCode=H1&UserCode=U1&UserName=ADMIN&Go=" + Uri.EscapeDataString(go));
-        }
-
         [Fact]
         public void CombinedPrintPutsNormalValuesAndMicrobiologyOfThePatientInOneReport()
         {
-            string html = Open("Page=CombinedPrint&bmcslno=B1&Pdcode=HB,BC");
+            string html = _site.Open("Page=CombinedPrint&bmcslno=B1&Pdcode=HB,BC");
             Assert.Single(Regex.Matches(html, "class=\"tableclass\""));
             Assert.Single(Regex.Matches(html, "Patient Name</td><td>: Ravi Kumar"));
             int normal = html.IndexOf("<td>Haemoglobin");
@@ -57,13 +49,13 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
         [Fact]
         public void ThePatientsResultsAreFilteredByTheDateRange()
         {
-            string may = Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/05/2026&DateTo=31/05/2026");
+            string may = _site.Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/05/2026&DateTo=31/05/2026");
             Assert.Contains("11.9", may);
             Assert.DoesNotContain("14.2", may);
-            string both = Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/04/2026&DateTo=31/05/2026");
+            string both = _site.Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/04/2026&DateTo=31/05/2026");
             Assert.Contains("11.9", both);
             Assert.Contains("14.2", both);
-            Assert.Contains("<div id=\"divNoData\">No data to print.</div>", Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/06/2026&DateTo=30/06/2026"));
+            Assert.Contains("<div id=\"divNoData\">No data to print.</div>", _site.Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/06/2026&DateTo=30/06/2026"));
         }
     }
 }

@@ -7,9 +7,9 @@ using Xunit;
 namespace LabResult.Tests
 {
     /// <summary>The site with formatted-form (R) and microbiology (M) results.</summary>
-    public sealed class FormattedSite : IDisposable
+    public sealed class FormattedSite : SiteFixture
     {
-        public readonly Site Site = new Site(@"
+        public FormattedSite() : base(@"
 INSERT INTO HOSPITAL VALUES ('H1', 'Test Hospital', '', 'LB1', '0');
 INSERT INTO LAB_PARAMETER VALUES ('H1', 'LB1', 'N', 'N', 'N', 'N', 'N');
 INSERT INTO USERS (UserCode, UserName) VALUES ('U1', 'ADMIN');
@@ -31,16 +31,9 @@ INSERT INTO MICRO_RESULT (MRC_SLNO, BMCSLNO, BMCCNT, PD_CODE, MIC_DESC, MRC_LABN
 INSERT INTO MICRO_ORGANISM (MRC_SLNO, ORGCODE, ORC_DESC, GROWTH) VALUES ('M1', 'ECOL', 'Escherichia coli', 'Heavy growth'), ('M2', 'NGRO', 'No growth', 'No growth');
 INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIVITY, HIDDEN) VALUES
   ('M1', 'ECOL', 'Meropenem', '1', 'S', 'N'), ('M1', 'ECOL', 'Ciprofloxacin', '2', 'R', 'N'), ('M1', 'ECOL', 'Colistin', '3', 'S', 'Y');",
-            c => c.Replace("\"HideGrowthDetailsInMicrobiologyPrint\" value=\"0\"", "\"HideGrowthDetailsInMicrobiologyPrint\" value=\"1\""));
-
-        public FormattedSite()
+            c => c.Replace("\"HideGrowthDetailsInMicrobiologyPrint\" value=\"0\"", "\"HideGrowthDetailsInMicrobiologyPrint\" value=\"1\""))
         {
             Site.Execute(Path.Combine(Site.Root, "App_Data", "lab.db"), "UPDATE HOSPITAL SET MultiStaticIP = '" + Site.BaseUrl.TrimEnd('/') + "'");
-        }
-
-        public void Dispose()
-        {
-            Site.Dispose();
         }
     }
 
@@ -53,15 +46,10 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
             _site = formattedSite.Site;
         }
 
-        private string Open(string go)
-        {
-            return _site.Get("his/Open.aspx?HoCode=H1&UserCode=U1&UserName=ADMIN&Go=" + Uri.EscapeDataString(go));
-        }
-
         [Fact]
         public void FormattedFormReportsShowHtmlAndRtfResultsWithImpressionAndAddendum()
         {
-            string html = Open("Page=ResultDuplicatePrint&bmcslno=B1&Pdcode=XR,US&PrintStat=D");
+            string html = _site.Open("Page=ResultDuplicatePrint&bmcslno=B1&Pdcode=XR,US&PrintStat=D");
             Assert.Contains("<b><u>RADIOLOGY(DUPLICATE)</u></b><br /><b>Chest X-Ray</b> <span class=\"NablLogo\">", html);
             Assert.Contains("<p>Lung fields are clear.</p>", html);
             Assert.Contains("Impression : </b>Normal chest.", html);
@@ -74,7 +62,7 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
         [Fact]
         public void TheQrCodeOfAFormattedReportOpensThatReport()
         {
-            string html = Open("Page=ResultPreview&bmcslno=B1&Pdcode=XR");
+            string html = _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=XR");
             string link = _site.BaseUrl + "LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=XR&BmcSlno=B1&Mode=P&HoCode=H1&uscode=U1&NABL=";
             using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("ElAPISession")))
                 link += "&Session=" + BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes("XRB1"))).Replace("-", "").ToLowerInvariant();
@@ -88,7 +76,7 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
         [Fact]
         public void AnInvalidSignatureImageIsLeftOutAndTheNameKept()
         {
-            string html = Open("Page=ResultPreview&bmcslno=B1&Pdcode=US");
+            string html = _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=US");
             Assert.Contains("Dr. Broken", html);
             Assert.DoesNotContain("imgSignature", html);
         }
@@ -96,7 +84,7 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
         [Fact]
         public void AMicrobiologyReportShowsOrganismsAndTheAntibioticTable()
         {
-            string html = Open("Page=ResultPreview&bmcslno=B2&Pdcode=BC");
+            string html = _site.Open("Page=ResultPreview&bmcslno=B2&Pdcode=BC");
             Assert.Contains("<li>Escherichia coli</li>", html);
             Assert.Contains("ANTIBIOTIC SENSITIVITY", html);
             Assert.Contains(">Meropenem<", html);
@@ -108,7 +96,7 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
         [Fact]
         public void ACultureWithNoGrowthReportsItWithoutOrganisms()
         {
-            string html = Open("Page=ResultPreview&bmcslno=B2&Pdcode=UC");
+            string html = _site.Open("Page=ResultPreview&bmcslno=B2&Pdcode=UC");
             Assert.Contains("Sterile after 48 hours", html);
             Assert.DoesNotContain("Organisms Isolated", html);
             Assert.DoesNotContain("ANTIBIOTIC SENSITIVITY", html);

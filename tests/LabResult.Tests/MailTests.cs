@@ -13,7 +13,7 @@ namespace LabResult.Tests
             string rows = PrintSite.Rows + "\nUPDATE PATIENT SET PT_EMAIL = 'ravi@example.com' WHERE PT_NO = 'P1';";
             using (var site = new Site(rows, c => c.Replace("/tmp/lab-mail", mailDir)))
             {
-                string html = site.Get("his/Open.aspx?HoCode=H1&UserCode=U1&UserName=ADMIN&Go=" + Uri.EscapeDataString("Page=ResultPrintMail&bmcslno=B1&Pdcode=HB"));
+                string html = site.Open("Page=ResultPrintMail&bmcslno=B1&Pdcode=HB");
                 Assert.Contains("The report was mailed to ravi@example.com.", html);
                 string mail = File.ReadAllText(Assert.Single(Directory.GetFiles(mailDir, "*.eml")));
                 Assert.Contains("To: ravi@example.com", mail);

@@ -9,7 +9,7 @@ using Xunit;
 namespace LabResult.Tests
 {
     /// <summary>The site with the rows of the print jobs' tests.</summary>
-    public sealed class PrintSite : IDisposable
+    public sealed class PrintSite : SiteFixture
     {
         public const string Rows = @"
 INSERT INTO HOSPITAL VALUES ('H1', 'Test Hospital', '', 'LB1', '0');
@@ -27,11 +27,8 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
   ('B1', '1', 'HB', 'HB', '18.2', 'Y', 'N', 'N'), ('B1', '2', 'TSH', 'TSH', '6.8', 'Y', 'Y', 'N'), ('B2', '1', 'HB', 'HB', '14.1', 'Y', 'N', 'N'),
   ('B3', '1', 'K', 'K', '6.9', 'Y', 'N', 'Y'), ('B4', '1', 'HB', 'HB', '12.0', 'N', 'N', 'N');";
 
-        public readonly Site Site = new Site(Rows);
-
-        public void Dispose()
+        public PrintSite() : base(Rows)
         {
-            Site.Dispose();
         }
     }
 
@@ -42,11 +39,6 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         public PrintJobsTests(PrintSite printSite)
         {
             _site = printSite.Site;
-        }
-
-        private string Open(string user, string code, string go)
-        {
-            return _site.Get("his/Open.aspx?HoCode=H1&UserCode=" + code + "&UserName=" + user + "&Go=" + Uri.EscapeDataString(go));
         }
 
         private static string Hmac(string text)
@@ -76,7 +68,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void ResultPreviewShowsTheNormalValueReportOfTheBill()
         {
-            string html = Open("ADMIN", "U1", "Page=ResultPreview&bmcslno=B1&Pdcode=HB,TSH&NABL=1");
+            string html = _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=HB,TSH&NABL=1");
             Assert.Contains(": Ravi Kumar</td>", html);
             Assert.Contains("<td>Haemoglobin", html);
             Assert.Contains("<b>18.2 <span class='resultflag'>H</span></b>", html);
@@ -88,7 +80,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void ResultPreviewOnAPhoneShowsTheSameReport()
         {
-            Open("ADMIN", "U1", "Page=Ping");
+            _site.Open("Page=Ping");
             string html = _site.Get("LabResult/ResultPrintPreview.aspx?Page=ResultPreview&bmcslno=B1&Pdcode=HB&ExtPrint=Y",
                 "Mozilla/5.0 (Linux; Android 14; Pixel 8) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Mobile Safari/537.36");
             Assert.Contains("<b>18.2 <span class='resultflag'>H</span></b>", html);
@@ -98,8 +90,8 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void HiddenResultsShowOnlyForAUserWithTheRight()
         {
-            Assert.Contains("Thyrotropin", Open("ADMIN", "U1", "Page=ResultPreview&bmcslno=B1&Pdcode=HB,TSH"));
-            string html = Open("CLERK", "U2", "Page=ResultPreview&bmcslno=B1&Pdcode=HB,TSH");
+            Assert.Contains("Thyrotropin", _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=HB,TSH"));
+            string html = _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=HB,TSH", "CLERK", "U2");
             Assert.Contains("Haemoglobin", html);
             Assert.DoesNotContain("Thyrotropin", html);
         }
@@ -107,7 +99,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void ABillWithoutVerifiedResultsShowsNoData()
         {
-            string html = Open("CLERK", "U2", "Page=ResultPreview&bmcslno=B4&Pdcode=HB");
+            string html = _site.Open("Page=ResultPreview&bmcslno=B4&Pdcode=HB", "CLERK", "U2");
             Assert.Contains("<div id=\"divNoData\">No data to print.</div>", html);
             Assert.DoesNotContain("Haemoglobin", html);
         }
@@ -115,10 +107,10 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void APrintMarksTheResultsPrintedAndADuplicatePrintSaysSo()
         {
-            string html = Open("ADMIN", "U1", "Page=ResultPrint&bmcslno=B2&Pdcode=HB&PrintStat=P");
+            string html = _site.Open("Page=ResultPrint&bmcslno=B2&Pdcode=HB&PrintStat=P");
             Assert.Contains("<b>HAEMATOLOGY</b>", html);
             Assert.Equal("Y", Printed("B2", "HB"));
-            html = Open("ADMIN", "U1", "Page=ResultDuplicatePrint&bmcslno=B2&Pdcode=HB&PrintStat=D");
+            html = _site.Open("Page=ResultDuplicatePrint&bmcslno=B2&Pdcode=HB&PrintStat=D");
             Assert.Contains("<b>HAEMATOLOGY(DUPLICATE)</b>", html);
             Assert.Contains("14.1", html);
         }
@@ -126,11 +118,11 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void APanicResultTheDoctorHasNotSeenIsShownWithTheWarningAndStaysUnprinted()
         {
-            string html = Open("ADMIN", "U1", "Page=ResultPrint&bmcslno=B3&Pdcode=K&PrintStat=P");
+            string html = _site.Open("Page=ResultPrint&bmcslno=B3&Pdcode=K&PrintStat=P");
             Assert.Contains("id=\"LBLerror\"", html);
             Assert.Contains("6.9", html);
             Assert.Equal("N", Printed("B3", "K"));
-            Assert.DoesNotContain("id=\"LBLerror\"", Open("ADMIN", "U1", "Page=ResultPreview&bmcslno=B1&Pdcode=HB"));
+            Assert.DoesNotContain("id=\"LBLerror\"", _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=HB"));
         }
 
         [Fact]

@@ -44,8 +44,7 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, SENSITIVITY, MIC, ZON
                 "<b>10-12</b></td><td>/hpf</td>", "<b>D positive</b>", "<b>12</b></td><td>million/mL</td>", "Negative for malignancy." };
             using (var site = new Site(rows))
             {
-                string html = site.Get("his/Open.aspx?HoCode=H1&UserCode=U1&UserName=ADMIN&Go=" + Uri.EscapeDataString(
-                    "Page=ResultPreview&bmcslno=B1&NABL=1&Pdcode=" + string.Join(",", types.Select(t => t[0]))));
+                string html = site.Open("Page=ResultPreview&bmcslno=B1&NABL=1&Pdcode=" + string.Join(",", types.Select(t => t[0])));
                 string[] sections = Regex.Split(html, "<div class=\"reporthead\">").Skip(1).ToArray();
                 Assert.Equal(types.Length, sections.Length);
                 for (int i = 0; i < types.Length; i++)

@@ -4,13 +4,10 @@ using Xunit;
 
 namespace LabResult.Tests
 {
-    public sealed class EmptySite : IDisposable
+    public sealed class EmptySite : SiteFixture
     {
-        public readonly Site Site = new Site("");
-
-        public void Dispose()
+        public EmptySite() : base("")
         {
-            Site.Dispose();
         }
     }
 

@@ -73,6 +73,12 @@ namespace LabResult.Tests
             return Client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>Signs in through his/Open.aspx as the user of hospital H1 and opens the page with go.</summary>
+        public string Open(string go, string user = "ADMIN", string code = "U1")
+        {
+            return Get("his/Open.aspx?HoCode=H1&UserCode=" + code + "&UserName=" + user + "&Go=" + Uri.EscapeDataString(go));
+        }
+
         /// <summary>Signs in through his/Open.aspx, handing over the DataTable as the form field of its name, and opens the page with go.</summary>
         public string Open(string go, System.Data.DataTable table)
         {
@@ -123,6 +129,22 @@ namespace LabResult.Tests
             using (var kill = Process.Start("kill", "-TERM " + _process.Id)) kill.WaitForExit();
             _process.WaitForExit(10000);
             try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>A site shared by the tests of a class.</summary>
+    public abstract class SiteFixture : IDisposable
+    {
+        public readonly Site Site;
+
+        protected SiteFixture(string rows, Func<string, string> configure = null)
+        {
+            Site = new Site(rows, configure);
+        }
+
+        public void Dispose()
+        {
+            Site.Dispose();
         }
     }
 }
