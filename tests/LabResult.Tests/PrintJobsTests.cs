@@ -165,7 +165,8 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
         [Fact]
         public void FinancialYearTurnsInApril()
         {
-            var page = new LabResult_ResultPrintPreview();
+            // A page made without its constructor: constructing one turns this process's configuration over to System.Web's.
+            var page = (LabResult_ResultPrintPreview)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(LabResult_ResultPrintPreview));
             Assert.Equal("2526", page.GetFinancialYear(new DateTime(2026, 3, 31)));
             Assert.Equal("2627", page.GetFinancialYear(new DateTime(2026, 4, 1)));
             Assert.Equal("9900", page.GetFinancialYear(new DateTime(2000, 1, 15)));
