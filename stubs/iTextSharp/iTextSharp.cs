@@ -1,7 +1,5 @@
 // Stand-in for iTextSharp (not served by NuGet here): the page makes a Document and a PdfWriter on
 // Response.OutputStream but never opens the document, so nothing is ever written. Called members only.
-using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace iTextSharp.text
@@ -30,24 +28,13 @@ namespace iTextSharp.text
 
     public class Document
     {
-        private readonly Dictionary<string, string> _info = new Dictionary<string, string>();
-
         public Document(Rectangle pageSize, float marginLeft, float marginRight, float marginTop, float marginBottom)
         {
             PageSize = pageSize;
-            MarginLeft = marginLeft;
-            MarginRight = marginRight;
-            MarginTop = marginTop;
-            MarginBottom = marginBottom;
         }
 
         public Rectangle PageSize { get; private set; }
-        public float MarginLeft { get; private set; }
-        public float MarginRight { get; private set; }
-        public float MarginTop { get; private set; }
-        public float MarginBottom { get; private set; }
         public bool IsOpen { get; private set; }
-        public int PageNumber { get; private set; }
 
         public bool SetPageSize(Rectangle pageSize)
         {
@@ -55,24 +42,18 @@ namespace iTextSharp.text
             return true;
         }
 
-        public bool AddAuthor(string author) { return AddHeader("Author", author); }
-        public bool AddSubject(string subject) { return AddHeader("Subject", subject); }
-        public bool AddTitle(string title) { return AddHeader("Title", title); }
-        public bool AddProducer() { return AddHeader("Producer", "iTextSharp stand-in"); }
-        public bool AddCreationDate() { return AddHeader("CreationDate", DateTime.Now.ToString("yyyyMMddHHmmss")); }
-
-        public bool AddHeader(string name, string content)
-        {
-            _info[name] = content;
-            return true;
-        }
+        // The document information of a document that is never written is kept nowhere.
+        public bool AddAuthor(string author) { return true; }
+        public bool AddSubject(string subject) { return true; }
+        public bool AddTitle(string title) { return true; }
+        public bool AddProducer() { return true; }
+        public bool AddCreationDate() { return true; }
+        public bool AddHeader(string name, string content) { return true; }
 
         // A new page only counts once the document is open; this stand-in never opens one.
         public bool NewPage()
         {
-            if (!IsOpen) return false;
-            PageNumber++;
-            return true;
+            return IsOpen;
         }
     }
 }
