@@ -47,24 +47,26 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         return Server.HtmlDecode(File.ReadAllText(Server.MapPath("~") + "/LabResult/html/" + name));
     }
 
+    /// <summary>The template of each report type, as PrintMethodMobile opens them (microbiology: the combined section).</summary>
+    private static readonly Dictionary<string, string> SectionTemplates = new Dictionary<string, string>
+    {
+        { "N", "NormalValueResultPrint.html" }, { "X", "NormalValueResultPrint.html" }, { "I", "NormalValueResultPrint.html" },
+        { "A", "BloodBroupDeterminationPrint.html" }, { "B", "BloodBroupDeterminationPrint.html" }, { "C", "SerologyPrint.html" },
+        { "D", "DCResultPrint.html" }, { "F", "FreeFormPrint.html" }, { "G", "GttResultPrint.htm" }, { "H", "HistopathologyPrint.html" },
+        { "J", "HistopathologyPrint.html" }, { "K", "HistopathologyPrint.html" }, { "L", "CultureAndSensitivityPrint.html" },
+        { "M", "MicrobiologyCombinedPrint.html" }, { "P", "MicroscopyResultPrint.html" }, { "R", "FormatedFormResultPrint.html" },
+        { "S", "StoolResultPrint.html" }, { "U", "urineMicroResult.htm" }, { "Y", "TypeRHprint.htm" }, { "E", "SemenAnalysisResultPrint.htm" },
+        { "T", "CytologyResultPrint.htm" }
+    };
+
     /// <summary>One section of the combined report: the type's template without its header, filled by the type's Draw method and the signatures.</summary>
     private void DrawCombinedSection(string repType, string bmcslno, string bmccnt, string pdcode, string pdsubcode, List<DataRow> rows, ref string combined)
     {
-        var templates = new Dictionary<string, string>
-        {
-            { "N", "NormalValueResultPrint.html" }, { "X", "NormalValueResultPrint.html" }, { "I", "NormalValueResultPrint.html" },
-            { "A", "BloodBroupDeterminationPrint.html" }, { "B", "BloodBroupDeterminationPrint.html" }, { "C", "SerologyPrint.html" },
-            { "D", "DCResultPrint.html" }, { "F", "FreeFormPrint.html" }, { "G", "GttResultPrint.htm" }, { "H", "HistopathologyPrint.html" },
-            { "J", "HistopathologyPrint.html" }, { "K", "HistopathologyPrint.html" }, { "L", "CultureAndSensitivityPrint.html" },
-            { "M", "MicrobiologyCombinedPrint.html" }, { "P", "MicroscopyResultPrint.html" }, { "R", "FormatedFormResultPrint.html" },
-            { "S", "StoolResultPrint.html" }, { "U", "urineMicroResult.htm" }, { "Y", "TypeRHprint.htm" }, { "E", "SemenAnalysisResultPrint.htm" },
-            { "T", "CytologyResultPrint.htm" }
-        };
-        if (!templates.ContainsKey(repType))
+        if (!SectionTemplates.ContainsKey(repType))
         {
             return;
         }
-        string section = ReadTemplate(templates[repType]);
+        string section = ReadTemplate(SectionTemplates[repType]);
         int headerStart = section.IndexOf("[HeaderStart]");
         int headerEnd = section.IndexOf("[HeaderEnd]") + "[HeaderEnd]".Length;
         section = section.Remove(headerStart, headerEnd - headerStart).Replace("[Style]", "").Replace("[NABL]", "").Replace("[QRCODE]", "");
