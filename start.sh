@@ -8,7 +8,7 @@ PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1000))}
 
 if [ "$SITE" = "$repo/src" ]; then
-  if [ ! -f src/bin/LabResult.dll ] 2>/dev/null || [ -n "$(find "$repo/src" "$repo/stubs" -name '*.cs' -newer "$repo/src/bin/LabResult.dll" -not -path '*/obj/*' 2>/dev/null | head -1)" ]; then
+  if [ ! -f "$repo/src/bin/LabResult.dll" ] 2>/dev/null || [ -n "$(find "$repo/src" "$repo/stubs" -name '*.cs' -newer "$repo/src/bin/LabResult.dll" -not -path '*/obj/*' 2>/dev/null | head -1)" ]; then
     dotnet build "$repo/src/LabResult.csproj" -nologo -v q >&2
   fi
 fi
