@@ -22,7 +22,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             string combined = ReadTemplate("CombinedResultPrint.html");
             PatientInformation(Convert.ToString(patient.First()["BmcSlno"]), "", ref combined, "");
             combined = combined.Replace("[HeaderStart]", "").Replace("[HeaderEnd]", "").Replace("[Style]", "");
-            combined = combined.Replace("[NABL]", Request["NABL"] == "1" ? "<img src='" + Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />" : "");
+            combined = combined.Replace("[NABL]", Request["NABL"] == "1" ? "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />" : "");
             var sections = patient.GroupBy(r => new
             {
                 BmcSlno = Convert.ToString(r["BmcSlno"]),

@@ -13,7 +13,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
     private void PrintMail(DataTable Dt, string PrintStat)
     {
         PrintMethod(Dt, PrintStat);
-        if (Dt.Rows.Count == 0)
+        if (Dt.Rows.Count == 0 || string.IsNullOrEmpty(PrintAreaDiv.InnerHtml))
         {
             return;
         }
@@ -22,7 +22,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         string status;
         if (email.Length == 0)
         {
-            status = "No e-mail address is on record for " + HttpUtility.HtmlEncode(Convert.ToString(patient.Rows[0]["PT_NAME"])) + ": the report was not mailed.";
+            status = "No e-mail address is on record" + (patient.Rows.Count > 0 ? " for " + HttpUtility.HtmlEncode(Convert.ToString(patient.Rows[0]["PT_NAME"])) : "") + ": the report was not mailed.";
         }
         else
         {

@@ -243,7 +243,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             {
                 ss = "";
             }
-            dt.Columns.Add("PGN_ORDER");
+            dt.Columns.Add("PGN_ORDER", typeof(int));
             dt.Columns.Add("PDCODESUB");
             if (!pdcolstatus)
             {
@@ -270,7 +270,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 {
                     dr1["PGCODE"] = dr["PGCODE"];
                     pgnOrder = mdg.GetPgnorder(dr["PGCODE"].ToString());
-                    if (!Information.IsNothing(pgnOrder))
+                    if (!string.IsNullOrEmpty(pgnOrder))
                     {
                         dr1["PGN_ORDER"] = pgnOrder;
                     }
@@ -278,7 +278,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 yy = (!Information.IsDBNull(dr1["pdcode"]) ? dr1["pdcode"] : "");
                 if (yy.ToString().Trim().Length > 0)
                 {
-                    if (ss.Contains(Convert.ToString(yy)))
+                    if (ss.Split(',').Contains(Convert.ToString(yy)))
                     {
                         DataRow[] drs = Dt.Select("[PDCODE]='" + yy + "' AND [REPTYPE]='" + dr1["REPTYPE"] + "'");
                         foreach (DataRow rs in drs)
@@ -438,7 +438,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
                     DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -482,7 +482,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
                     DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -518,7 +518,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -554,7 +554,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -594,7 +594,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -631,7 +631,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -667,7 +667,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -740,7 +740,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -780,7 +780,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -829,13 +829,13 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     if (strMultiIP != "")
                     {
                         sqr = strMultiIP + "/LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=" + dtFormatted.Rows[0]["pdcode"] + "&BmcSlno=" + dtRep1.Rows[jj]["bmcslno"] + "&Mode=P&HoCode=" + Session["HoCode"] + "&uscode=" + Session["usercode"] + "&NABL=" + Request["NABL"];
-                        sqr = sqr + "&Session=" + _genFun.GetHMACSHA256(Convert.ToString(dtFormatted.Rows[0]["pdcode"]) + rowBmcslno, "ElAPISession", true);
+                        sqr = sqr + "&Session=" + _genFun.GetHMACSHA256(Convert.ToString(dtFormatted.Rows[0]["pdcode"]) + rowBmcslno + Session["HoCode"] + Session["usercode"], "ElAPISession", true);
 
                         qRCodeGen = new QRCoder.QRCodeGenerator();
                         qRCodeData = qRCodeGen.CreateQrCode(sqr, QRCoder.QRCodeGenerator.ECCLevel.L);
                         qRCode = new QRCoder.Base64QRCode(qRCodeData);
                         strQRCode = qRCode.GetGraphic(2);
-                        strPDAmd = "data:image//png;base64," + strQRCode;
+                        strPDAmd = "data:image/png;base64," + strQRCode;
                         gg = gg.Replace("[QRCODE]", "<img class='clsimgQrcode' src='" + strPDAmd + "'/>");
                     }
                     else
@@ -844,7 +844,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     }
 
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -883,7 +883,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -921,7 +921,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -959,7 +959,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -997,7 +997,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -1035,7 +1035,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     gg = gg.Replace("[HeaderEnd]", "");
                     gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + HttpContext.Current.Server.MapPath("~") + "/LabResult/Img/Lab-NABL.jpg' />");
+                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
                         gg = gg.Replace("[NABL]", "");
                     Pdlitpage.Text = gg;
@@ -1074,6 +1074,8 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             _genFun.AddToLogFile("Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name
                 + " , Exception: " + ex.Message +
                     " Exception Path : " + System.Web.HttpContext.Current.Request.RawUrl, ex, "", "");
+            this.divNoData.InnerHtml = "The report could not be prepared.";
+            this.divNoData.Style.Remove("display");
         }
     }
 }

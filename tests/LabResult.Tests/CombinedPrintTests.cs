@@ -49,8 +49,9 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
         [Fact]
         public void ThePatientsResultsAreFilteredByTheDateRange()
         {
-            string may = _site.Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/05/2026&DateTo=31/05/2026");
+            string may = _site.Open("Page=CombinedPrint&TreeView=Y&PtNo=P1&DateFrom=01/05/2026&DateTo=31/05/2026&NABL=1");
             Assert.Contains("11.9", may);
+            Assert.Contains("<img src='/LabResult/Img/Lab-NABL.jpg' />", may);
             Assert.DoesNotContain("14.2", may);
             string both = _site.Open("Page=CombinedPrint&TreeView=Y&bmcslno=&Pdcode=&PtNo=P1&DateFrom=01/04/2026&DateTo=31/05/2026");
             Assert.Contains("11.9", both);

@@ -65,9 +65,9 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
             string html = _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=XR");
             string link = _site.BaseUrl + "LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=XR&BmcSlno=B1&Mode=P&HoCode=H1&uscode=U1&NABL=";
             using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("ElAPISession")))
-                link += "&Session=" + BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes("XRB1"))).Replace("-", "").ToLowerInvariant();
+                link += "&Session=" + BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes("XRB1H1U1"))).Replace("-", "").ToLowerInvariant();
             var qr = new QRCoder.Base64QRCode(new QRCoder.QRCodeGenerator().CreateQrCode(link, QRCoder.QRCodeGenerator.ECCLevel.L));
-            Assert.Contains("<img class='clsimgQrcode' src='data:image//png;base64," + qr.GetGraphic(2) + "'/>", html);
+            Assert.Contains("<img class='clsimgQrcode' src='data:image/png;base64," + qr.GetGraphic(2) + "'/>", html);
             string report = _site.Client.GetStringAsync(link).Result;
             Assert.Contains("<p>Lung fields are clear.</p>", report);
             Assert.DoesNotContain("Invalid Session", report);

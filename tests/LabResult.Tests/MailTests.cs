@@ -24,6 +24,13 @@ namespace LabResult.Tests
                 Assert.Contains("No e-mail address is on record for Anu Das: the report was not mailed.", html);
                 Assert.Contains("6.9", html);
                 Assert.Single(Directory.GetFiles(mailDir, "*.eml"));
+
+                // Handed over by a lab screen, a bill whose record is gone: no patient, no address.
+                var printData = new System.Data.DataTable("PrintData");
+                foreach (string column in new[] { "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDSUBCODE", "BmcCnt", "SMC_SLNO", "PDCODE", "TSC_RESULTHIDE" })
+                    printData.Columns.Add(column);
+                printData.Rows.Add("B9", "OP9", "N", "G1", "HB", "1", null, "HB", "N");
+                Assert.Contains("No e-mail address is on record: the report was not mailed.", site.Open("Page=ResultPrintMail", printData));
             }
             Directory.Delete(mailDir, true);
         }

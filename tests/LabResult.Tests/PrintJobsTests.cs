@@ -73,7 +73,7 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
             Assert.Contains("<td>Haemoglobin", html);
             Assert.Contains("<b>18.2 <span class='resultflag'>H</span></b>", html);
             Assert.Contains("<td>g/dL</td><td>13 - 17</td>", html);
-            Assert.Contains("/LabResult/Img/Lab-NABL.jpg", html);
+            Assert.Contains("<img src='/LabResult/Img/Lab-NABL.jpg' />", html);
             Assert.DoesNotContain("[", Regex.Match(html, "<div id=\"PrintAreaDiv\">.*</div>", RegexOptions.Singleline).Value.Replace("//<![CDATA[", ""));
         }
 
@@ -133,22 +133,26 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
             Assert.Contains("18.2", html);
             Assert.DoesNotContain("Thyrotropin", html);
             Assert.Contains("<div id=\"divNoData\">No data to print.</div>", _site.Get(url + "&Mobileno=901"));
+            // The caller's identity lasts for its request only: the session opens no other report.
+            Assert.DoesNotContain("18.2", _site.Get("LabResult/ResultPrintPreview.aspx?Page=ResultPreview&bmcslno=B1&Pdcode=HB"));
         }
 
         [Fact]
         public void APIQRviewOpensTheReportOnlyWithTheRightSignature()
         {
             string url = "LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=HB&BmcSlno=B1&Mode=P&HoCode=H1&uscode=U1&Session=";
-            Assert.Contains("18.2", _site.Get(url + Hmac("HBB1")));
-            Assert.Contains("Authentication failed. Invalid Session", _site.Get(url + Hmac("HBB2")));
+            Assert.Contains("18.2", _site.Get(url + Hmac("HBB1H1U1")));
+            Assert.Contains("Authentication failed. Invalid Session", _site.Get(url + Hmac("HBB2H1U1")));
+            Assert.Contains("Authentication failed. Invalid Session", _site.Get(url.Replace("uscode=U1", "uscode=U2") + Hmac("HBB1H1U1")));
         }
 
         [Fact]
         public void SMSLinkViewOpensTheBillsReportWithItsSignature()
         {
-            string html = _site.Get("LabResult/ResultPrintPreview.aspx?Page=SMSLinkView&bmcslno=B1&HoCode=H1&uscode=U2&Session=" + Hmac("B1"));
+            string html = _site.Get("LabResult/ResultPrintPreview.aspx?Page=SMSLinkView&bmcslno=B1&HoCode=H1&uscode=U2&Session=" + Hmac("B1H1U2"));
             Assert.Contains("18.2", html);
             Assert.DoesNotContain("Thyrotropin", html);
+            Assert.Contains("Authentication failed. Invalid Session", _site.Get("LabResult/ResultPrintPreview.aspx?Page=SMSLinkView&bmcslno=B1&HoCode=H1&uscode=U1&Session=" + Hmac("B1H1U2")));
         }
 
         [Fact]
@@ -157,8 +161,8 @@ INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, RESULT, TSC_CHECKED
             using (var site = new Site(PrintSite.Rows, c => c.Replace("\"ShowUrlInSMS\" value=\"N\"", "\"ShowUrlInSMS\" value=\"Y\"").Replace("value=\"&amp;\"", "value=\"|\"")))
             {
                 string link = "SMSLinkView|bmcslno=B1|x=|HoCode=H1|uscode=U1|Session=";
-                Assert.Contains("Thyrotropin", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + Uri.EscapeDataString(link + Hmac("B1"))));
-                Assert.Contains("Authentication failed. Invalid Session", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + Uri.EscapeDataString(link + Hmac("B2"))));
+                Assert.Contains("Thyrotropin", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + Uri.EscapeDataString(link + Hmac("B1H1U1"))));
+                Assert.Contains("Authentication failed. Invalid Session", site.Get("LabResult/ResultPrintPreview.aspx?Page=" + Uri.EscapeDataString(link + Hmac("B2H1U1"))));
             }
         }
 

@@ -212,10 +212,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 DataTable dtcombinedPrintData = new DataTable();
                 if ((Session["PrintData"] != null))
                     dtcombinedPrintData = (DataTable)(Session["PrintData"]);
-                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) | Request["TreeView"] == "Y" && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0) | Request["TreeView"] == "Y")
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) | Request["TreeView"] == "Y" && (Request["TreeView"] == "Y" || (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0)))
                 {
-                    pdcode = Request["Pdcode"];
-                    bmcslno = Request["bmcslno"];
+                    pdcode = Request["Pdcode"] + "";
+                    bmcslno = Request["bmcslno"] + "";
                     pdcode = pdcode.Replace(",", "','");
                     bmcslno = bmcslno.Replace(",", "','");
                     int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
@@ -271,6 +271,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 {
                     PrintStat = Request["PrintStat"].ToString();
                 }
+                Session.Abandon(); // the outside caller's identity below lasts for this request only
                 Session["HoCode"] = Request["HoCode"];
                 Session["UserName"] = "DSOFT";
                 DataTable dtUserProfile_and_Session_and_Cookie;
@@ -341,12 +342,13 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             }
             case "APIQRview":
 
-                if (_genFun.GetHMACSHA256(Request["pdcode"].ToString() + Request["bmcslno"].ToString(), "ElAPISession", true) == Request["Session"].ToString())
+                if (_genFun.GetHMACSHA256(Request["pdcode"] + Request["bmcslno"] + Request["HoCode"] + Request["uscode"], "ElAPISession", true) == Request["Session"])
                 {
                     if ((Request["PrintStat"] != null))
                     {
                         PrintStat = Request["PrintStat"].ToString();
                     }
+                    Session.Abandon(); // the link's identity below lasts for this request only
                     Session["HoCode"] = Request["HoCode"];
                     DataTable dtuserRows;
                     dtuserRows = new UserProfileBLL().RetrieveAsDt();
@@ -421,7 +423,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 string strHoCode;
                 string strUsCode;
                 string strSelect;
-                if ((SMSLinkshow == "Y") & (separeteChr != "&"))
+                if ((SMSLinkshow == "Y") & (separeteChr != "&") && linkData.Length > 5)
                 {
                     var strBmcSlnoArr = linkData[1].Split('=');
                     strBmcSlno = strBmcSlnoArr[1];
@@ -437,19 +439,20 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 }
                 else
                 {
-                    strBmcSlno = Request["bmcslno"].ToString();
+                    strBmcSlno = Request["bmcslno"];
                     strHoCode = Request["HoCode"];
                     strUsCode = Request["uscode"];
-                    strSelect = Request["Session"].ToString();
+                    strSelect = Request["Session"];
                 }
 
 
-                if (_genFun.GetHMACSHA256(strBmcSlno, "ElAPISession", true) == strSelect)
+                if (_genFun.GetHMACSHA256(strBmcSlno + strHoCode + strUsCode, "ElAPISession", true) == strSelect)
                 {
                     if ((Request["PrintStat"] != null))
                     {
                         PrintStat = Request["PrintStat"].ToString();
                     }
+                    Session.Abandon(); // the link's identity below lasts for this request only
                     Session["HoCode"] = strHoCode;
                     DataTable dtuserRows;
                     dtuserRows = new UserProfileBLL().RetrieveAsDt();
