@@ -231,7 +231,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     byte[] bytes = (byte[])FilteredDataRow[0]["SIG"];
                     System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
                     System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                    string imageUrl = "data:image//png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                    string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
                     strSignature = "<img src='" + imageUrl + "'  height='50' /> <br/>";
                 }
                 FileData = FileData.Replace("[Signature]", strSignature);
@@ -264,6 +264,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         sDesignation = Information.IsDBNull(FilteredDataRow[0]["LTC_DESG"]) ? "" : FilteredDataRow[0]["LTC_DESG"].ToString();
 
 
+                        stechname = stechname + (stechname.Length > 0 ? ", " : "");
                         if (!Information.IsNothing(dtlAbSig) && dtlAbSig.Rows.Count > 0)
                         {
                             DataRow[] AllSigListMatching = dtlAbSig.Select("[DO_CODE]='" + Ds_Lt.Rows[i]["LT_CODE"].ToString() + "'");
@@ -272,7 +273,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                                 byte[] bytes = (byte[])AllSigListMatching[0]["SIG"];
                                 System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
                                 System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                                string imageUrl = "data:image//png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                                string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
                                 stechname = stechname + "<img src='" + imageUrl + "'  height='50' /> <br/>";
 
                             }
@@ -325,9 +326,16 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         else
         {
             FileData = FileData.Replace("[TestName]", "");
-            FileData = FileData.Replace("[TestName]", "");
+            FileData = FileData.Replace("[TestGroup]", "");
             FileData = FileData.Replace("[Result]", "");
             FileData = FileData.Replace("[Impression]", "");
+            FileData = FileData.Replace("[Impressiontxt]", "");
+            FileData = FileData.Replace("[nabl]", "");
+            FileData = FileData.Replace("[AddendumEntry]", "");
+            FileData = FileData.Replace("[LabTechnician]", "");
+            FileData = FileData.Replace("[LabTechQualification]", "");
+            FileData = FileData.Replace("[LabTechDesig]", "");
+            FileData = FileData.Replace("[FooterNote]", "");
         }
         }
         catch(Exception ex) 
@@ -356,7 +364,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     {
                         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
                         System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                        string imageUrl = "data:image//png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                        string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
                         strSignature1 = "<img src='" + imageUrl + "'  id='imgSignature' />";
                     }
                 }
@@ -387,6 +395,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             }
             if (!Information.IsDBNull(dt1.Rows[0]["FCHKDOC"]))
             {
+                strSignature1 = "";
                 DataRow[] FilteredDataRow = oDt1.Select("[DO_CODE]='" + dt1.Rows[0]["FCHKDOC"] + "'");
                 if ((!(FilteredDataRow == null)) && FilteredDataRow.Count() > 0)
                 {
@@ -395,7 +404,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     {
                         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
                         System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                        string imageUrl = "data:image//png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                        string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
                         strSignature1 = "<img src='" + imageUrl + "'  id='imgSignature' />";
                     }
                 }
@@ -462,7 +471,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                             {
                                 memoryStream = new System.IO.MemoryStream(bytes);
                                 htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                                imageUrl = "data:image//png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                                imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
 
                                 strSignature1 = strSignature1 + "<img id='ImgSign' src='" + imageUrl + "' width='90' /><br/>";
                             }

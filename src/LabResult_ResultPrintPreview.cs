@@ -556,6 +556,12 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                     else
                         _FileData = _FileData.Replace("[TestGroup]", System.Web.HttpUtility.HtmlEncode(Convert.ToString(dttest.Rows[0]["TESTGROUPNAME"])));
                 }
+                else
+                {
+                    // No microbiology result of the test: its fields stay empty; the caller fills the header, style and NABL.
+                    _FileData = System.Text.RegularExpressions.Regex.Replace(_FileData, @"\[(?!HeaderStart\]|HeaderEnd\]|Style\]|NABL\])\w+\]", "");
+                    return;
+                }
                 string OrgList;
                 string GrowthList;
                 string growthRemark;
@@ -571,7 +577,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                     if (hideOrgGrowth == 1)
                     {
                         DataTable dtOrganismTemp;
-                        dtOrganismTemp = new DataView(dtorganism).ToTable(true, "ORGCODE", "GROWTH").Select("[ORGCODE] IS NOT NULL").CopyToDataTable();
+                        dtOrganismTemp = new DataView(new DataView(dtorganism).ToTable(true, "ORGCODE", "GROWTH"), "[ORGCODE] IS NOT NULL", "", DataViewRowState.CurrentRows).ToTable();
                         if (dtOrganismTemp.Rows.Count == 1)
                         {
                             if (Microsoft.VisualBasic.CompilerServices.Operators.ConditionalCompareObjectEqual(dtOrganismTemp.Rows[0]["ORGCODE"], "NGRO", false))
@@ -958,7 +964,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                         int loopTo = z - 1;
                                         for (int i = 0; i <= loopTo; i++)
                                         {
-                                            if (i != z)
+                                            if (i != z - 1)
                                             {
                                                 OrgList = OrgList + "<td style='border-right:1px solid #000;border-bottom:1px solid #000;'>" + Convert.ToString((i + 1)) + "</td>";
                                             }
@@ -972,7 +978,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                         int loopTo1 = z - 1;
                                         for (int i = 0; i <= loopTo1; i++)
                                         {
-                                            if (i != z)
+                                            if (i != z - 1)
                                             {
                                                 OrgList = OrgList + "<td style='border-right:1px solid #000;border-bottom:1px solid #000;'>" + Convert.ToString((i + 1)) + "</td>";
                                             }
@@ -1905,6 +1911,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                             _labTech1 = System.Web.HttpUtility.HtmlEncode(Convert.ToString(dr[0]["LTC_DESC"]));
                             _LabTechQual = Information.IsDBNull(dr[0]["LTC_QUALIFICATION"]) ? "" : System.Web.HttpUtility.HtmlEncode(dr[0]["LTC_QUALIFICATION"].ToString());
                             _LabDesig = Information.IsDBNull(dr[0]["LTC_DESG"]) ? "" : System.Web.HttpUtility.HtmlEncode(dr[0]["LTC_DESG"].ToString());
+                            _LabTech += _LabTech.Length > 0 ? ", " : "";
                             if (!Microsoft.VisualBasic.Information.IsNothing(dtLabTech) && dtLabTech.Rows.Count > 0)
                             {
                                 DataRow[] drSIG;
@@ -1913,7 +1920,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                 {
                                     byte[] imageBytes = (byte[])drSIG[0]["SIG"];
                                     System.IO.MemoryStream ms = new System.IO.MemoryStream(imageBytes);
-                                    string myString = "data:image//png;base64," + Convert.ToBase64String(ms.ToArray(), 0, ms.ToArray().Length);
+                                    string myString = "data:image/png;base64," + Convert.ToBase64String(ms.ToArray(), 0, ms.ToArray().Length);
                                     _LabTech += "<img src='" + myString + "'  height='50' /> <br/>";
                                 }
                             }
@@ -1945,7 +1952,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                 {
                                     byte[] imageBytes = (byte[])dr[0]["SIG"];
                                     System.IO.MemoryStream ms = new System.IO.MemoryStream(imageBytes);
-                                    string myString = "data:image//png;base64," + Convert.ToBase64String(ms.ToArray(), 0, ms.ToArray().Length);
+                                    string myString = "data:image/png;base64," + Convert.ToBase64String(ms.ToArray(), 0, ms.ToArray().Length);
                                     _VerifiedDocName += "<img src='" + myString + "'  height='50' /> <br/>";
                                     _VerifiedDocName += "" + VerifiedDocName + "";
                                     _FileData = _FileData.Replace("[VerifiedDoctor]", _VerifiedDocName.ToString());
@@ -2009,6 +2016,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
         {
             Exception error = ex;
             _genFun.AddToLogFile("Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + " , Exception: " + error.Message + " Exception Path : " + System.Web.HttpContext.Current.Request.RawUrl, error, "", "");
+            throw;
         }
     }
 

@@ -27,7 +27,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page {
         DataTable masterData = new LabResultBLL().GetMasterDataForMicrobiologyPrint(bmcslno, bmccnt, pdcode, "");
         try {
             int hideGrowthDetails = Conversions.ToInteger(ConfigurationManager.AppSettings["HideGrowthDetailsInMicrobiologyPrint"]);
-            if (masterData != null) {
+            if (masterData != null && masterData.Rows.Count > 0) {
                 if (masterData.Rows.Count > 0) {
                     DataRow master = masterData.Rows[0];
                     testGroups = new DataView(masterData).ToTable(true, "TESTGROUPNAME", "LT_CODE");
@@ -101,7 +101,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page {
                 if (organismData != null && organismData.Rows.Count > 0) {
                     DataTable distinctGrowth = null;
                     if (hideGrowthDetails == 1) {
-                        distinctGrowth = new DataView(organismData).ToTable(true, "ORGCODE", "GROWTH").Select("[ORGCODE] IS NOT NULL", "").CopyToDataTable();
+                        distinctGrowth = new DataView(new DataView(organismData).ToTable(true, "ORGCODE", "GROWTH"), "[ORGCODE] IS NOT NULL", "", DataViewRowState.CurrentRows).ToTable();
                     }
                     if (distinctGrowth != null && distinctGrowth.Rows.Count == 1 && Convert.ToString(distinctGrowth.Rows[0]["ORGCODE"]) == "NGRO") {
                         _FileData = _FileData.Replace("[Organisms]", "");
@@ -197,7 +197,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page {
                             html += " <tr>";
                             for (int side = 0; side < 2; side++) {
                                 for (int number = 1; number <= columns; number++) {
-                                    html += (printFormat != "4" && number == 4 ? bottomCell : rightBottomCell) + number + "</td>";
+                                    html += (number == columns ? bottomCell : rightBottomCell) + number + "</td>";
                                 }
                             }
                             html += " </tr>";
@@ -553,11 +553,12 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page {
                             technicianName = HttpUtility.HtmlEncode(Conversions.ToString(technicianRows[0]["LTC_DESC"]));
                             qualification = technicianRows[0]["LTC_QUALIFICATION"] is DBNull ? "" : HttpUtility.HtmlEncode(technicianRows[0]["LTC_QUALIFICATION"].ToString());
                             designation = technicianRows[0]["LTC_DESG"] is DBNull ? "" : HttpUtility.HtmlEncode(technicianRows[0]["LTC_DESG"].ToString());
+                            technicianHtml += technicianHtml.Length > 0 ? ", " : "";
                             if (signatures != null && signatures.Rows.Count > 0) {
                                 DataRow[] signatureRows = signatures.Select("[DO_CODE]='" + technicianCode + "'");
                                 if (signatureRows != null && signatureRows.Length > 0) {
                                     byte[] signature = (byte[])signatureRows[0]["SIG"];
-                                    technicianHtml += "<img src='data:image//png;base64," + Convert.ToBase64String(signature) + "'  height='50' /> <br/>";
+                                    technicianHtml += "<img src='data:image/png;base64," + Convert.ToBase64String(signature) + "'  height='50' /> <br/>";
                                 }
                             }
                             technicianHtml += technicianName;

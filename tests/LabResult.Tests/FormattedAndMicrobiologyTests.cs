@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace LabResult.Tests
@@ -9,7 +10,7 @@ namespace LabResult.Tests
     /// <summary>The site with formatted-form (R) and microbiology (M) results.</summary>
     public sealed class FormattedSite : SiteFixture
     {
-        public FormattedSite() : base(@"
+        public const string Rows = @"
 INSERT INTO HOSPITAL VALUES ('H1', 'Test Hospital', '', 'LB1', '0');
 INSERT INTO LAB_PARAMETER VALUES ('H1', 'LB1', 'N', 'N', 'N', 'N', 'N');
 INSERT INTO USERS (UserCode, UserName) VALUES ('U1', 'ADMIN');
@@ -30,7 +31,18 @@ INSERT INTO MICRO_RESULT (MRC_SLNO, BMCSLNO, BMCCNT, PD_CODE, MIC_DESC, MRC_LABN
   ('M2', 'B2', '2', 'UC', 'Aerobic culture', 'MB2', NULL, 'Sterile after 48 hours', 'D1');
 INSERT INTO MICRO_ORGANISM (MRC_SLNO, ORGCODE, ORC_DESC, GROWTH) VALUES ('M1', 'ECOL', 'Escherichia coli', 'Heavy growth'), ('M2', 'NGRO', 'No growth', 'No growth');
 INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIVITY, HIDDEN) VALUES
-  ('M1', 'ECOL', 'Meropenem', '1', 'S', 'N'), ('M1', 'ECOL', 'Ciprofloxacin', '2', 'R', 'N'), ('M1', 'ECOL', 'Colistin', '3', 'S', 'Y');",
+  ('M1', 'ECOL', 'Meropenem', '1', 'S', 'N'), ('M1', 'ECOL', 'Ciprofloxacin', '2', 'R', 'N'), ('M1', 'ECOL', 'Colistin', '3', 'S', 'Y');
+INSERT INTO DOCTOR VALUES ('D3', 'Dr. Sen', 'MD', 'Radiology', 'Radiologist', X'89504E470D0A1A0A0000000D49484452000000010000000108000000003A7E9B550000000A49444154789C636000000002000148AFA4710000000049454E44AE426082');
+INSERT INTO BILL VALUES ('B3', 'OP3', 'H1', 'P1', '2026-04-03 10:00:00', NULL);
+INSERT INTO PROCEDURE (PD_CODE, PDC_DESC, PGCODE, REPTYPE, NABL, SORT_ORDER) VALUES ('CT', 'CT Head', 'G1', 'R', 'N', 5), ('SC', 'Sputum Culture', 'G2', 'M', 'Y', 6),
+  ('PC', 'Pus Culture', 'G2', 'M', 'Y', 7);
+INSERT INTO TEST_RESULT (BMCSLNO, BMCCNT, PDCODE, PDSUBCODE, APPROVE_DOCODE, FCHKDOC) VALUES ('B3', '1', 'CT', 'CT', 'D3', 'D1'), ('B3', '2', 'SC', 'SC', NULL, NULL),
+  ('B3', '3', 'PC', 'PC', NULL, NULL);
+INSERT INTO SCAN_RESULT VALUES ('B3', '1', 'CT', '<p>No bleed.</p>', 'Y', NULL, NULL);
+INSERT INTO MICRO_RESULT (MRC_SLNO, BMCSLNO, BMCCNT, PD_CODE, MIC_DESC) VALUES ('M3', 'B3', '3', 'PC', 'Aerobic culture');
+INSERT INTO MICRO_ORGANISM (MRC_SLNO, ORGCODE, ORC_DESC, GROWTH) VALUES ('M3', NULL, 'Gram positive cocci', 'Scanty');";
+
+        public FormattedSite() : base(Rows,
             c => c.Replace("\"HideGrowthDetailsInMicrobiologyPrint\" value=\"0\"", "\"HideGrowthDetailsInMicrobiologyPrint\" value=\"1\""))
         {
             Site.Execute(Path.Combine(Site.Root, "App_Data", "lab.db"), "UPDATE HOSPITAL SET MultiStaticIP = '" + Site.BaseUrl.TrimEnd('/') + "'");
@@ -79,6 +91,8 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
             string html = _site.Open("Page=ResultPreview&bmcslno=B1&Pdcode=US");
             Assert.Contains("Dr. Broken", html);
             Assert.DoesNotContain("imgSignature", html);
+            // The first-checking doctor has no signature of his own: the approving doctor's is not printed for him.
+            Assert.Single(Regex.Matches(_site.Open("Page=ResultPreview&bmcslno=B3&Pdcode=CT"), "id='imgSignature'"));
         }
 
         [Fact]
@@ -100,6 +114,28 @@ INSERT INTO MICRO_ANTIBIOTIC (MRC_SLNO, OR_CODE, ANC_DESC, ANC_MINIMUM, SENSITIV
             Assert.Contains("Sterile after 48 hours", html);
             Assert.DoesNotContain("Organisms Isolated", html);
             Assert.DoesNotContain("ANTIBIOTIC SENSITIVITY", html);
+        }
+
+        [Fact]
+        public void AnOrganismWithoutCodeIsListedAndATestWithoutResultLeavesNoPlaceholder()
+        {
+            Assert.Contains("<li>Gram positive cocci</li>", _site.Open("Page=ResultPreview&bmcslno=B3&Pdcode=PC"));
+            Assert.Contains("<li>Gram positive cocci</li>", _site.Open("Page=CombinedPrint&bmcslno=B3&Pdcode=PC"));
+            string html = _site.Open("Page=ResultPreview&bmcslno=B3&Pdcode=SC");
+            Assert.Contains(": Ravi Kumar", html);
+            Assert.DoesNotContain("[", Regex.Match(html, "<div id=\"PrintAreaDiv\">.*</div>", RegexOptions.Singleline).Value.Replace("//<![CDATA[", ""));
+        }
+
+        [Fact]
+        public void AMicrobiologyReportThatFailsIsNotPrintedHalfFilled()
+        {
+            // Print format 7 needs the user's rights; a user with none makes the report fail.
+            using (var site = new Site(FormattedSite.Rows, c => c.Replace("\"MicroBiologyPrintFormat\" value=\"0\"", "\"MicroBiologyPrintFormat\" value=\"7\"")))
+            {
+                string html = site.Open("Page=ResultPreview&bmcslno=B2&Pdcode=BC", "CLERK", "U2");
+                Assert.Contains("The report could not be prepared.", html);
+                Assert.DoesNotContain("Escherichia coli", html);
+            }
         }
     }
 }
