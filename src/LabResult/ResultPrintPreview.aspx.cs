@@ -1,1081 +1,537 @@
+#region  Namespace
+
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
-using System.IO;
-using System.Linq;
-using System.Web;
-using System.Web.UI.WebControls;
-using Cylaza.Sysatro.CAS.Domain;
-using Cylaza.Sysatro.CAS.Core;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using iTextSharp.text.html;
+using Cylaza.Sysatro.CAS.Domain;
+using System.Linq;
+using Cylaza.Sysatro.CAS.Core;
 using Microsoft.VisualBasic;
+
+#endregion
 
 public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
 {
-    private void PrintMethodMobile(DataTable Dt, string PrintStat = "")
+    #region  Protected Events
+
+    protected void Page_Load(object sender, System.EventArgs e)
     {
-        bool landscape = false;
-        string ss;
-        LABParameterSettingDTO _LABParameterSetting;
-        string _strMargin;
-        string[] stmargin;
-        DataColumnCollection Cols;
-        bool pdcolstatus;
-        DataTable dt1;
-        DataTable dt3;
-        DataTable dt;
-        LabResultBLL mdg;
-        Document doc;
-        DataRow dr;
-        DataRow dr1;
-        DataRow dr2;
-        DataTable dtRep1;
-        DataTable dtrep2;
-        DataView view;
-        DataView view1;
-        DataView BmcView;
-        PDFFooter PdfFooter;
-        List<string> PdthisstringImgSeparate;
-        Literal Pdlitpage;
-        string stPdPageContent;
-        int pageIndex;
-        int microbiologyIndex;
-        int freeFormIndex;
-        ArrayList strBmcslnos;
-        ArrayList strgrps;
-        ArrayList strBloodGroupBmcslnos;
-        string gg;
-        StreamReader ii;
-        PdfWriter writer;
-        DataRow[] arr, arr1, arr2;
-        string BL;
-        string pdcode;
-        object yy;
-        string pgnOrder;
-        string smcSlno = "";
-        DataRow rw;
-        List<InterpretationList> NormalInterpretation;
-        string rowBmcslno;
-        string repType;
-        string CtcBmcslno;
-        string Pdcode;
-        string Pdsubcode;
-        FileInfo f;
-        string dir;
-        char[] splitchar;
-        bool Ret;
-        char panicFlag;
-        DataTable dtPanic;
-        DataTable rNew;
-        string[] subCode;
-        string[] pdcd;
-        DataTable dtInt;
-        DataTable dtNormal;
-        DataTable dtBloodGroup;
-        DataTable dtSerology;
-        DataTable dtDc;
-        DataTable dtFreeForm;
-        DataTable dtGtt;
-        DataTable dtHisto;
-        DataTable dtCulture;
-        DataTable dtMicrobiology;
-        DataTable dtMicroscopy;
-        DataTable dtFormatted;
-        DataTable dtStool;
-        DataTable dtUrine;
-        DataTable dtTypeRh;
-        DataTable dtSemen;
-        DataTable dtCytology;
-        Criteria _Criteria;
-        DataTable dtMH;
-        QRCoder.Base64QRCode qRCode;
-        QRCoder.QRCodeData qRCodeData;
-        string strQRCode;
-        QRCoder.QRCodeGenerator qRCodeGen;
-        string strPDAmd;
-        string strMultiIP = "";
-        string sqr = "";
-
-        try
+        string SMSLinkshow = "N";
+        string separeteChr = "&";
+        string[] linkData = null;
+        string strPagename = Request["Page"];
+        if ((strPagename.Contains("SMSLinkView")))
         {
-            _strMargin = "30,30,10,70";
-            _strMargin = ConfigurationManager.AppSettings["LabResultPrintMarginLeftRightTopBottom"];
-            if (Information.IsNothing(_strMargin))
+            SMSLinkshow = ConfigurationManager.AppSettings["ShowUrlInSMS"];
+            separeteChr = ConfigurationManager.AppSettings["UrlInSMSSeparationChr"];
+            if ((SMSLinkshow == "Y") & (separeteChr != "&"))
             {
-                _strMargin = "30,30,10,70";
-            }
-            stmargin = _strMargin.Split(',');
-            doc = new Document(PageSize.A4, (float)Convert.ToDouble(stmargin[0]), (float)Convert.ToDouble(stmargin[1]), (float)Convert.ToDouble(stmargin[2]), (float)Convert.ToDouble(stmargin[3]));
-            if (!(Request["Mode"] == null))
-            {
-                if (Request["Mode"] == "L")
-                {
-                    landscape = true;
-                }
-                else if (Request["Mode"] == "P")
-                {
-                    landscape = false;
-                }
+                linkData = strPagename.Split(separeteChr[0]);
+                strPagename = "SMSLinkView";
             }
             else
-            {
-                landscape = false;
-            }
-            if (landscape)
-            {
-                doc.SetPageSize(PageSize.A4.Rotate());
-            }
-            view = new DataView(Dt);
-            dtRep1 = new DataTable();
-            dtrep2 = new DataTable();
-            smcSlno = "";
-            if (!(Session["LbCode"] == null))
-            {
-                smcSlno = Session["LbCode"].ToString().Trim();
-            }
-            else
-            {
-                smcSlno = new LabResultBLL().GetLabOutLet(Session["HoCode"].ToString().Trim()).Trim();
-            }
-            _LABParameterSetting = new LABParameterSettingDTO();
-            _LABParameterSetting = new LabResultBLL().GetLabParameter(Convert.ToString(Session["HoCode"]), smcSlno);
-            this.ViewState["ServiceNoWiseSearch"] = _LABParameterSetting.EnableSrvceNosearch;
-            Pagebrk = Convert.ToString(_LABParameterSetting.PrintPageBreak);
-            if (Pagebrk == "Y")
-            {
-                BL = "PDSUBCODE"; pdcode = "PDCODE";
-                BmcView = new DataView(new DataTable());
-                arr = view.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDSUBCODE", "BmcCnt", "SMC_SLNO", "PDCODE").Select("[REPTYPE] NOT IN ('N','X','I')", " [PGCODE] ASC,[REPTYPE] DESC");
-                if (arr.Length > 0)
-                {
-                    view1 = new DataView(arr.CopyToDataTable());
-                    if (view1.Table.Columns.Contains(BL))
-                    {
-                        if (view1.Table.Columns.Contains(pdcode))
-                        {
-                            view1.Table.Columns[pdcode].ColumnName = "MainPdCode";
-                        }
-                        view1.Table.Columns[BL].ColumnName = pdcode;
-                    }
-                    BmcView = view1;
-                }
-                else
-                {
-                    BmcView = view;
-                }
-                arr1 = BmcView.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDCODE", "BmcCnt", "SMC_SLNO").Select("[REPTYPE] NOT IN ('N','X','I')", " [PGCODE] ASC,[REPTYPE] DESC");
-                if (arr1.Count() > 0)
-                {
-                    dtRep1 = arr1.CopyToDataTable();
-                }
-                arr2 = view.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "SMC_SLNO").Select("[REPTYPE] IN ('N','X','I')", "[PGCODE] ASC,[REPTYPE] DESC");
-                if (arr2.Count() > 0)
-                {
-                    dtrep2 = arr2.CopyToDataTable();
-                }
-                dtRep1.Merge(dtrep2);
-            }
-            else
-            {
-                BL = "PDSUBCODE"; pdcode = "PDCODE";
-                BmcView = new DataView(new DataTable());
-                arr = view.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDSUBCODE", "BmcCnt", "SMC_SLNO", "PDCODE").Select("[REPTYPE] NOT IN ('N','X','I')", " [PGCODE] ASC,[REPTYPE] DESC");
-                if (arr.Length > 0)
-                {
-                    view1 = new DataView(arr.CopyToDataTable());
-                    if (view1.Table.Columns.Contains(BL))
-                    {
-                        if (view1.Table.Columns.Contains(pdcode))
-                        {
-                            view1.Table.Columns[pdcode].ColumnName = "MainPdCode";
-                        }
-                        view1.Table.Columns[BL].ColumnName = pdcode;
-                    }
-                    BmcView = view1;
-                }
-                else
-                {
-                    BmcView = view;
-                }
-
-                arr1 = BmcView.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDCODE", "BmcCnt", "SMC_SLNO").Select("[REPTYPE] NOT IN ('N','X','I')", " [PGCODE] ASC,[REPTYPE] DESC");
-                if (arr1.Count() > 0)
-                {
-                    dtRep1 = arr1.CopyToDataTable();
-                }
-                arr2 = view.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "SMC_SLNO").Select("[REPTYPE] IN ('N','X','I')", " [REPTYPE] DESC");
-                if (arr2.Count() > 0)
-                {
-                    dtrep2 = arr2.CopyToDataTable();
-                }
-
-                dtRep1.Merge(dtrep2);
-            }
-            dtRep1 = dtRep1.Select("", "[REPTYPE] ASC").CopyToDataTable();
-            writer = PdfWriter.GetInstance(doc, Response.OutputStream);
-            doc.AddAuthor("Cylaza Info Solutions");
-            doc.AddCreationDate();
-            doc.AddProducer();
-            doc.AddHeader("Labresult", "Bill");
-            doc.AddSubject("Lab Test Print");
-            doc.AddTitle("Lab Result Print Formats");
-            dt3 = (from t in Dt.AsEnumerable() group t by t.Field<string>("BmcSlno") into grp select grp.First()).CopyToDataTable();
-            dt1 = view.ToTable(true, "BmcSlno");
-            PdfFooter = new PDFFooter(dt1, "N");
-            writer.PageEvent = PdfFooter;
-            gg = "";
-            strgrps = new ArrayList();
-            strBmcslnos = new ArrayList();
-            strBloodGroupBmcslnos = new ArrayList();
-            pdcolstatus = false;
-            dt = dtRep1.Clone();
-            Cols = dtRep1.Columns;
-            if (Cols.Contains("PDCODE"))
-            {
-                pdcolstatus = true;
-            }
-            ss = "";
-            ss = ConfigurationManager.AppSettings["BreakableProcedureGroups"];
-            if (Information.IsNothing(ss))
-            {
-                ss = "";
-            }
-            dt.Columns.Add("PGN_ORDER", typeof(int));
-            dt.Columns.Add("PDCODESUB");
-            if (!pdcolstatus)
-            {
-                dt.Columns.Add("PDCODE");
-            }
-            foreach (DataRow dr_loopVariable in dtRep1.Rows)
-            {
-                dr = dr_loopVariable;
-                dr1 = dt.NewRow();
-                dr1["BmcSlno"] = dr["BmcSlno"];
-                dr1["BmNo"] = dr["BmNo"];
-                dr1["SMC_SLNO"] = dr["SMC_SLNO"];
-                if (pdcolstatus)
-                {
-                    dr1["pdcode"] = dr["pdcode"];
-                }
-                else
-                {
-                    dr1["pdcode"] = "";
-                }
-                mdg = new LabResultBLL();
-                dr1["REPTYPE"] = dr["REPTYPE"];
-                if (Pagebrk == "Y")
-                {
-                    dr1["PGCODE"] = dr["PGCODE"];
-                    pgnOrder = mdg.GetPgnorder(dr["PGCODE"].ToString());
-                    if (!string.IsNullOrEmpty(pgnOrder))
-                    {
-                        dr1["PGN_ORDER"] = pgnOrder;
-                    }
-                }
-                yy = (!Information.IsDBNull(dr1["pdcode"]) ? dr1["pdcode"] : "");
-                if (yy.ToString().Trim().Length > 0)
-                {
-                    if (ss.Split(',').Contains(Convert.ToString(yy)))
-                    {
-                        DataRow[] drs = Dt.Select("[PDCODE]='" + yy + "' AND [REPTYPE]='" + dr1["REPTYPE"] + "'");
-                        foreach (DataRow rs in drs)
-                        {
-                            dr2 = dt.NewRow();
-                            dr2.ItemArray = dr1.ItemArray;
-                            dr2["PDCODESUB"] = rs["PdSubCode"];
-                            dt.Rows.Add(dr2);
-                        }
-                    }
-                    else
-                    {
-                        dr1["PDCODESUB"] = "";
-                        dt.Rows.Add(dr1);
-                    }
-                }
-                else
-                {
-                    dr1["PDCODESUB"] = "";
-                    dt.Rows.Add(dr1);
-                }
-            }
-            if (Pagebrk == "Y")
-            {
-                dt = dt.Select("", "PGN_ORDER ASC").CopyToDataTable();
-            }
-            else
-            {
-                dt = dt.Select("", "REPTYPE ASC").CopyToDataTable();
-            }
-
-            dtRep1 = dt;
-            microbiologyIndex = 0;
-            freeFormIndex = 0;
-            PdthisstringImgSeparate = new List<string>();
-            Pdlitpage = new Literal();
-            for (int jj = 0; jj <= dtRep1.Rows.Count - 1; jj++)
-            {
-                Pdsubcode = "";
-                CtcBmcslno = "";
-                Pdcode = "";
-                NormalInterpretation = new List<InterpretationList>();
-                PdfFooter.AddBmcSlnos(Convert.ToString(dtRep1.Rows[jj]["BMCSLNO"]));
-                Session["CurBmcSlno"] = dtRep1.Rows[jj]["BMCSLNO"];
-                rowBmcslno = Convert.ToString(dtRep1.Rows[jj]["bmcslno"]);
-                repType = dtRep1.Rows[jj]["REPTYPE"].ToString();
-                if (repType == "N" || repType == "X" || repType == "I")
-                {
-                    gg = "";
-                    splitchar = ",".ToCharArray();
-                    if (Pagebrk == "Y")
-                    {
-                        dtNormal = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [REPTYPE]IN ('N','X','I') AND [PGCODE] ='" + dtRep1.Rows[jj]["PGCODE"] + "'").CopyToDataTable();
-                        if (strBmcslnos.Contains(dtRep1.Rows[jj]["BMCSLNO"] + "|" + dtRep1.Rows[jj]["SMC_SLNO"] + "|" + dtRep1.Rows[jj]["PGCODE"]))
-                        {
-                            if (strgrps.Contains(dtRep1.Rows[jj]["PGCODE"]))
-                            {
-                                continue;
-                            }
-                            else
-                            {
-                                strgrps.Add(dtRep1.Rows[jj]["PGCODE"]);
-                            }
-                        }
-                        else
-                        {
-                            strBmcslnos.Add(dtRep1.Rows[jj]["BMCSLNO"] + "|" + dtRep1.Rows[jj]["SMC_SLNO"] + "|" + dtRep1.Rows[jj]["PGCODE"]);
-                            strgrps.Add(dtRep1.Rows[jj]["PGCODE"]);
-                        }
-                    }
-                    else
-                    {
-                        dtNormal = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [REPTYPE]IN ('N','X','I') ").CopyToDataTable();
-                        if (strBmcslnos.Contains(dtRep1.Rows[jj]["BMCSLNO"] + "|" + dtRep1.Rows[jj]["SMC_SLNO"]))
-                        {
-                            continue;
-                        }
-                        else
-                        {
-                            strBmcslnos.Add(dtRep1.Rows[jj]["BMCSLNO"] + "|" + dtRep1.Rows[jj]["SMC_SLNO"]);
-                        }
-                    }
-
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "NormalValueResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int k = 0; k <= dtNormal.Rows.Count - 1; k++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtNormal.Rows[k]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtNormal.Rows[k]["bmccnt"] + "',";
-                        Pdcode = Pdcode + "'" + dtNormal.Rows[k]["pdcode"] + "',";
-                        if (dtNormal.Columns.Contains("InterPrint"))
-                        {
-                            NormalInterpretation.Add(new InterpretationList(dtNormal.Rows[k]["pdsubcode"].ToString(), dtNormal.Rows[k]["pdcode"].ToString(), dtNormal.Rows[k]["BMCSLNO"].ToString(), dtNormal.Rows[k]["bmccnt"].ToString(), dtNormal.Rows[k]["InterPrint"].ToString()));
-                        }
-                    }
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    _genFun.RunScript((object)this, "$('.ui-dialog-titlebar', window.parent.document).css('display','block');", true);
-                    panicFlag = _LABParameterSetting.PanicResultAfterDRview;
-                    if (panicFlag.ToString().Contains("Y"))
-                    {
-                        dtPanic = new DataTable();
-                        dtPanic = new LabResultBLL().ConfirmPanicResultDoctorViewed(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
-                        if (dtPanic.Rows.Count > 0 && dtPanic.Rows[0]["TSC_PANIC"].ToString().ToUpper() == "Y" && dtPanic.Rows[0]["TDC_DOCTORVIEW"].ToString().ToUpper() == "N" && dtPanic.Rows[0]["TSC_CHECKED"].ToString().ToUpper() == "Y")
-                        {
-                            rNew = new DataTable();
-                            rNew.Columns.Add("BmcSlno");
-                            rNew.Columns.Add("BmcCnt");
-                            rNew.Columns.Add("PdCode");
-                            rNew.Columns.Add("PdSubCode");
-                            rw = rNew.NewRow();
-                            rw["BmcSlno"] = dtRep1.Rows[jj]["bmcslno"];
-                            rw["BmcCnt"] = CtcBmcslno.Replace("'", "");
-                            rw["PdCode"] = Pdcode.Replace("'", "");
-                            rw["PdSubCode"] = Pdsubcode.Replace("'", "");
-                            rNew.Rows.Add(rw);
-                            Ret = Convert.ToBoolean(new LabResultBLL().UpdatePrintStatus(rNew, "N"));
-                            LBLerror.Visible = true;
-                        }
-                    }
-
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg, NormalInterpretation, _LABParameterSetting);
-                    if (!string.IsNullOrEmpty(Request["interprtn"]) | !Information.IsNothing(Request["interprtn"]))
-                    {
-                        showIntprtn = Request["interprtn"];
-                    }
-                    else
-                    {
-                        showIntprtn = "Y";
-                    }
-                    if (Convert.ToString(_LABParameterSetting.ShowInterpretation) == "Y" && showIntprtn == "Y")
-                    {
-                        subCode = CtcBmcslno.Replace("'", "").Split(',');
-                        pdcd = Pdcode.Replace("'", "").Split(',');
-                        if (Convert.ToString(new LabResultBLL().LoadInterpretationStatus(pdcd[0], Convert.ToString(Session["HoCode"]))) == "Y")
-                        {
-                            dtInt = new DataTable();
-                            dtInt = new LabResultBLL().GetInterPretation(rowBmcslno, subCode[0], pdcd[0], pdcd[0], 'Y', 'Y', "N");
-                            if (dtInt.Rows.Count > 0 && !Information.IsDBNull(dtInt.Rows[0]["interepretation"]))
-                            {
-                                gg = gg.Replace("[GroupInterpretation]", Convert.ToString(dtInt.Rows[0]["interepretation"]));
-                            }
-                        }
-                    }
-                    gg = gg.Replace("[GroupInterpretation]", "");
-                    DrawSignatureForNormalValue(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg, Convert.ToString(_LABParameterSetting.CheckedUserForMacineResultPrint));
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "A" || repType == "B")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtBloodGroup = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('A','B') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtBloodGroup = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('A','B') " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "BloodBroupDeterminationPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    if (strBloodGroupBmcslnos.Contains(dtRep1.Rows[jj]["BMCSLNO"]))
-                    {
-                        continue;
-                    }
-                    else
-                    {
-                        strBloodGroupBmcslnos.Add(dtRep1.Rows[jj]["BMCSLNO"]);
-                    }
-                    Pdsubcode = Pdsubcode + "'" + dtBloodGroup.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtBloodGroup.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtBloodGroup.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    DrawBloodGroupTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, Convert.ToChar(dtRep1.Rows[jj]["REPTYPE"]), ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "C")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtSerology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('C') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtSerology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('C') " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "SerologyPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtSerology.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtSerology.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtSerology.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawSerologyTest(ref gg, rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "D")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtDc = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('D') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtDc = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('D')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND  [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "DCResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtDc.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtDc.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtDc.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawDCResult(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "F")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtFreeForm = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('F') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtFreeForm = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('F')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    if ((dtFreeForm.Rows.Count - 1) < freeFormIndex)
-                    {
-                        freeFormIndex = 0;
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "FreeFormPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtFreeForm.Rows[freeFormIndex]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtFreeForm.Rows[freeFormIndex]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtFreeForm.Rows[freeFormIndex]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawFreeFormResult(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                    freeFormIndex++;
-                }
-                else if (repType == "G")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtGtt = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('G') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + "  AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtGtt = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('G')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND  [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "GttResultPrint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtGtt.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtGtt.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtGtt.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawGTTTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "H" || repType == "J" || repType == "K")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtHisto = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('H','J','K') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtHisto = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('H','J','K')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "HistopathologyPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtHisto.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtHisto.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtHisto.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawHistopathologyresult(ref gg, rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "L")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtCulture = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('L') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtCulture = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('L')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "CultureAndSensitivityPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtCulture.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtCulture.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtCulture.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawCultureResultTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "M")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtMicrobiology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('M') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtMicrobiology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "'  AND [REPTYPE]IN ('M') " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    if ((dtMicrobiology.Rows.Count - 1) < microbiologyIndex)
-                    {
-                        microbiologyIndex = 0;
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "MicrobiologyResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtMicrobiology.Rows[microbiologyIndex]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtMicrobiology.Rows[microbiologyIndex]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtMicrobiology.Rows[microbiologyIndex]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowApprovedDoctorBasedOnUser(ref gg, rowBmcslno, Pdsubcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawMicrobiologyTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                    microbiologyIndex++;
-                }
-                else if (repType == "P")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtMicroscopy = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('P') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtMicroscopy = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('P')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : " AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "MicroscopyResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int k1 = 0; k1 <= dtMicroscopy.Rows.Count - 1; k1++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtMicroscopy.Rows[k1]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtMicroscopy.Rows[k1]["bmccnt"] + "',";
-                        Pdcode = Pdcode + "'" + dtMicroscopy.Rows[k1]["pdcode"] + "',";
-                    }
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawMicroScopyTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "R")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtFormatted = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('R') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtFormatted = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('R')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "' ").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "FormatedFormResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    Pdsubcode = Pdsubcode + "'" + dtFormatted.Rows[0]["pdsubcode"] + "',";
-                    CtcBmcslno = CtcBmcslno + "'" + dtFormatted.Rows[0]["bmccnt"] + "',";
-                    Pdcode = Pdcode + "'" + dtFormatted.Rows[0]["pdcode"] + "',";
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawFormattedFormTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowApprovedDoctorBasedOnUser(ref gg, rowBmcslno, Pdcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    sqr = "";
-                    strMultiIP = "";
-                    _Criteria = new Criteria();
-                    _Criteria.Add("MH_Code", "=", Session["HoCode"], " ");
-                    dtMH = new MultiHospitalBLL().RetrieveAsDt(_Criteria);
-                    if (dtMH.Rows.Count > 0)
-                    {
-                        strMultiIP = dtMH.Rows[0]["MultiStaticIP"].ToString();
-                    }
-
-                    if (strMultiIP != "")
-                    {
-                        sqr = strMultiIP + "/LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=" + dtFormatted.Rows[0]["pdcode"] + "&BmcSlno=" + dtRep1.Rows[jj]["bmcslno"] + "&Mode=P&HoCode=" + Session["HoCode"] + "&uscode=" + Session["usercode"] + "&NABL=" + Request["NABL"];
-                        sqr = sqr + "&Session=" + _genFun.GetHMACSHA256(Convert.ToString(dtFormatted.Rows[0]["pdcode"]) + rowBmcslno + Session["HoCode"] + Session["usercode"], "ElAPISession", true);
-
-                        qRCodeGen = new QRCoder.QRCodeGenerator();
-                        qRCodeData = qRCodeGen.CreateQrCode(sqr, QRCoder.QRCodeGenerator.ECCLevel.L);
-                        qRCode = new QRCoder.Base64QRCode(qRCodeData);
-                        strQRCode = qRCode.GetGraphic(2);
-                        strPDAmd = "data:image/png;base64," + strQRCode;
-                        gg = gg.Replace("[QRCODE]", "<img class='clsimgQrcode' src='" + strPDAmd + "'/>");
-                    }
-                    else
-                    {
-                        gg = gg.Replace("[QRCODE]", "");
-                    }
-
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "S")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtStool = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('S') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtStool = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('S')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "StoolResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int m = 0; m <= dtStool.Rows.Count - 1; m++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtStool.Rows[m]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtStool.Rows[m]["bmccnt"] + "',";
-                        Pdcode = Pdcode + "'" + dtStool.Rows[m]["pdcode"] + "',";
-                    }
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawStoolTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "U")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtUrine = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('U') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtUrine = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('U')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "urineMicroResult.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int m = 0; m <= dtUrine.Rows.Count - 1; m++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtUrine.Rows[m]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtUrine.Rows[m]["bmccnt"] + "',";
-                    }
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawUrineMicroResult(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "Y")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtTypeRh = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('Y') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtTypeRh = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('Y')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "TypeRHprint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int k = 0; k <= dtTypeRh.Rows.Count - 1; k++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtTypeRh.Rows[k]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtTypeRh.Rows[k]["bmccnt"] + "',";
-                    }
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawTypeRHTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "E")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtSemen = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('E') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtSemen = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('E')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "SemenAnalysisResultPrint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int n = 0; n <= dtSemen.Rows.Count - 1; n++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtSemen.Rows[n]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtSemen.Rows[n]["bmccnt"] + "',";
-                    }
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawSemenAnalysisTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else if (repType == "T")
-                {
-                    gg = "";
-                    if (Pagebrk == "Y")
-                    {
-                        dtCytology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('T') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    else
-                    {
-                        dtCytology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('T')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
-                    }
-                    dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "CytologyResultPrint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
-                    for (int l = 0; l <= dtCytology.Rows.Count - 1; l++)
-                    {
-                        Pdsubcode = Pdsubcode + "'" + dtCytology.Rows[l]["pdsubcode"] + "',";
-                        CtcBmcslno = CtcBmcslno + "'" + dtCytology.Rows[l]["bmccnt"] + "',";
-                    }
-                    splitchar = ",".ToCharArray();
-                    Pdsubcode = Pdsubcode.TrimEnd(splitchar);
-                    CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
-                    Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawCytologyTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
-                    else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
-                }
-                else
-                {
-                    continue;
-                }
-                Pdlitpage.Text = gg;
-                PdthisstringImgSeparate.Add(Pdlitpage.Text);
-            }
-            stPdPageContent = "";
-            pageIndex = 0;
-            foreach (string pageHtml_loopVariable in PdthisstringImgSeparate)
-            {
-                string pageHtml = pageHtml_loopVariable;
-                PdfFooter.newPage(doc);
-                if (pageIndex > 0)
-                {
-                    pageHtml = pageHtml.Replace("class=\"tableclass\"", "class=\"tableclass\" style=\"display:none;\"");
-                }
-                stPdPageContent = stPdPageContent + pageHtml;
-                doc.NewPage();
-                pageIndex++;
-            }
-            PrintAreaDiv.InnerHtml = stPdPageContent;
-            if (Request["ExtPrint"] == "Y")
-            {
-                RunScript("window.print();", false);
-                return;
-            }
-            _genFun.RunScript((object)this, "SetWidth();", true);
+                strPagename = Request["Page"];
         }
-        catch (Exception ex)
+        else
+            strPagename = Request["Page"];
+
+        switch (strPagename.ToString())
         {
-            _genFun.AddToLogFile("Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name
-                + " , Exception: " + ex.Message +
-                    " Exception Path : " + System.Web.HttpContext.Current.Request.RawUrl, ex, "", "");
-            this.divNoData.InnerHtml = "The report could not be prepared.";
-            this.divNoData.Style.Remove("display");
+            case "ResultPreview":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"].ToString();
+                }
+                DataTable dtPrintDataRes = new DataTable();
+                if ((Session["PrintData"] != null))
+                    dtPrintDataRes = (DataTable)(Session["PrintData"]);
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0))
+                {
+                    pdcode = Request["Pdcode"];
+                    bmcslno = Request["bmcslno"];
+                    pdcode = pdcode.Replace(",", "','");
+                    bmcslno = bmcslno.Replace(",", "','");
+                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    dtPrintDataRes = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
+                    if (intUserRightCount == 0)
+                    {
+                        dtPrintDataRes = new DataView(dtPrintDataRes, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                    }
+                }
+
+                if (dtPrintDataRes.Rows.Count == 0)
+                {
+                    this.divNoData.Style.Remove("display");
+                }
+                else
+                {
+                    if (dtPrintDataRes.Columns.IndexOf("SMC_SLNO") <= 0)
+                        dtPrintDataRes.Columns.Add("SMC_SLNO");
+                    if (Session["LbCode"] == null)
+                        Session["LbCode"] = new LabResultBLL().GetLabOutLet(Session["HoCode"].ToString().Trim()).Trim();
+                    ViewState["PrintData"] = dtPrintDataRes;
+                    Session["PrintData"] = dtPrintDataRes;
+                    if (_genFun.IsDeviceMobile())
+                    {
+                        PrintMethodMobile(dtPrintDataRes,"");
+                    }
+                    else
+                    {
+                        PrintMethod(dtPrintDataRes, "");
+                    }
+                    
+
+                    Session.Remove("PrintData");
+                    Session.Remove("PreviousBmcSlno");
+                    Session.Remove("PreviousData");
+                    Session.Remove("Previouspdcodesub");
+                }
+
+                break;
+            case "ResultIndex":
+                var dsPrintIndexData = (DataTable)Session["IndexData"];
+                PrintIndex(dsPrintIndexData);
+                break;
+            case "ResultPrint":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"].ToString();
+                }
+                DataTable dtPrintData = new DataTable();
+                if ((Session["PrintData"] != null))
+                    dtPrintData = (DataTable)(Session["PrintData"]);
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0))
+                {
+                    pdcode = Request["Pdcode"];
+                    bmcslno = Request["bmcslno"];
+                    pdcode = pdcode.Replace(",", "','");
+                    bmcslno = bmcslno.Replace(",", "','");
+                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    dtPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
+                    if (intUserRightCount == 0)
+                    {
+                        dtPrintData = new DataView(dtPrintData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                    }
+                }
+                if (dtPrintData.Columns.IndexOf("SMC_SLNO") <= 0)
+                    dtPrintData.Columns.Add("SMC_SLNO");
+                ViewState["PrintData"] = dtPrintData;
+                Session["PrintData"] = dtPrintData;
+                PrintMethod(dtPrintData, PrintStat);
+                Session.Remove("PrintData");
+                Session.Remove("PreviousBmcSlno");
+                Session.Remove("PreviousData");
+                Session.Remove("Previouspdcodesub");
+                break;
+            case "ResultDuplicatePrint":
+
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"].ToString();
+                }
+                DataTable dtPrintDuplicateData = new DataTable();
+                if ((Session["PrintData"] != null))
+                    dtPrintDuplicateData = (DataTable)(Session["PrintData"]);
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0))
+                {
+                    pdcode = Request["Pdcode"];
+                    bmcslno = Request["bmcslno"];
+                    pdcode = pdcode.Replace(",", "','");
+                    bmcslno = bmcslno.Replace(",", "','");
+                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    dtPrintDuplicateData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
+                    if (intUserRightCount == 0)
+                    {
+                        dtPrintDuplicateData = new DataView(dtPrintDuplicateData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                    }
+                }
+                if (dtPrintDuplicateData.Columns.IndexOf("SMC_SLNO") <= 0)
+                    dtPrintDuplicateData.Columns.Add("SMC_SLNO");
+                ViewState["PrintData"] = dtPrintDuplicateData;
+                Session["PrintData"] = dtPrintDuplicateData;
+                PrintMethod(dtPrintDuplicateData, PrintStat);
+                Session.Remove("PrintData");
+                Session.Remove("PreviousBmcSlno");
+                Session.Remove("PreviousData");
+                Session.Remove("Previouspdcodesub");
+                break;
+            case "SamplePrint":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"];
+                }
+                if (!(Request["BillNo"] == null))
+                {
+                    Billno = Request["BillNo"].ToString().Trim();
+                }
+                var dsSpecimenPrintData = (DataTable)(Session["SampleData"]);
+                PrintSample(dsSpecimenPrintData, Billno, PrintStat);
+                break;
+            case "ResultPrintMail":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"].ToString();
+                }
+
+                DataTable dtMailPrintData = new DataTable();
+                if ((Session["PrintData"] != null))
+                    dtMailPrintData = (DataTable)(Session["PrintData"]);
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0))
+                {
+                    pdcode = Request["Pdcode"];
+                    bmcslno = Request["bmcslno"];
+                    pdcode = pdcode.Replace(",", "','");
+                    bmcslno = bmcslno.Replace(",", "','");
+                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    dtMailPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
+                    if (intUserRightCount == 0)
+                    {
+                        dtMailPrintData = new DataView(dtMailPrintData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                    }
+                }
+                if (dtMailPrintData.Columns.IndexOf("SMC_SLNO") <= 0)
+                    dtMailPrintData.Columns.Add("SMC_SLNO");
+                ViewState["PrintData"] = dtMailPrintData;
+                Session["PrintData"] = dtMailPrintData;
+                PrintMail(dtMailPrintData, PrintStat);
+                Session.Remove("PrintData");
+                Session.Remove("PreviousBmcSlno");
+                Session.Remove("PreviousData");
+                Session.Remove("Previouspdcodesub");
+                break;
+            case "CombinedPrint":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"].ToString();
+                }
+
+                DataTable dtcombinedPrintData = new DataTable();
+                if ((Session["PrintData"] != null))
+                    dtcombinedPrintData = (DataTable)(Session["PrintData"]);
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) | Request["TreeView"] == "Y" && (Request["TreeView"] == "Y" || (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0)))
+                {
+                    pdcode = Request["Pdcode"] + "";
+                    bmcslno = Request["bmcslno"] + "";
+                    pdcode = pdcode.Replace(",", "','");
+                    bmcslno = bmcslno.Replace(",", "','");
+                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    if (Strings.Len(Request["DateFrom"]) > 0)
+                    {
+                        _genFun.ConvertToDate(Request["DateFrom"], ref FromDate, "dd/MM/yyyy");
+                        _genFun.ConvertToDate(Request["DateTo"], ref ToDate, "dd/MM/yyyy");
+                    }
+                    dtcombinedPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), Request["PtNo"], Request["PdcodeSub"], FromDate, ToDate);
+                    if (intUserRightCount == 0)
+                    {
+                        dtcombinedPrintData = new DataView(dtcombinedPrintData, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                    }
+                }
+                if (dtcombinedPrintData.Columns.IndexOf("SMC_SLNO") <= 0)
+                    dtcombinedPrintData.Columns.Add("SMC_SLNO");
+                ViewState["PrintData"] = dtcombinedPrintData;
+                Session["PrintData"] = dtcombinedPrintData;
+                PrintMethodforCombined(dtcombinedPrintData, "");
+                Session.Remove("PrintData");
+                Session.Remove("PreviousBmcSlno");
+                Session.Remove("PreviousData");
+                Session.Remove("Previouspdcodesub");
+                break;
+            case "SampleDosPrint":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"];
+                }
+                if (!(Request["BillNo"] == null))
+                {
+                    Billno = Request["BillNo"].ToString().Trim();
+                }
+                var dssampleDosPrintData = (DataTable)(Session["SampleData"]);
+                SampleDosPrint(dssampleDosPrintData, Billno, PrintStat);
+                break;
+            case "SamplePrintNew":
+                if (!(Request["PrintStat"] == null))
+                {
+                    PrintStat = Request["PrintStat"];
+                }
+                if (!(Request["BillNo"] == null))
+                {
+                    Billno = Request["BillNo"].ToString().Trim();
+                }
+                var dssampleDosPrintDataNew = (DataTable)(Session["SampleData"]);
+                PrintSampleNew(dssampleDosPrintDataNew, Billno, PrintStat);
+                break;
+
+            case "APIResultPreview":
+            {
+                if ((Request["PrintStat"] != null))
+                {
+                    PrintStat = Request["PrintStat"].ToString();
+                }
+                Session.Abandon(); // the outside caller's identity below lasts for this request only
+                Session["HoCode"] = Request["HoCode"];
+                Session["UserName"] = "DSOFT";
+                DataTable dtUserProfile_and_Session_and_Cookie;
+                dtUserProfile_and_Session_and_Cookie = new UserProfileBLL().RetrieveAsDt();
+                DataRow[] dUserRows = dtUserProfile_and_Session_and_Cookie.Select("[UserName]='DSOFT'");
+                if (dUserRows.Count() > 0)
+                    Session["UserCode"] = dUserRows[0]["UserCode"];
+
+                DataTable dtPrintDataRes_ = new DataTable();
+                if ((Session["PrintData"] != null))
+                    dtPrintDataRes_ = (DataTable)(Session["PrintData"]);
+                else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0))
+                {
+                    pdcode = _genFun.GetDecriptData(Request["Pdcode"], "A");
+                    bmcslno = _genFun.GetDecriptData(Request["bmcslno"], "A");
+                    pdcode = pdcode.Replace(",", "','");
+                    bmcslno = bmcslno.Replace(",", "','");
+                    if (Request["FromDate"] != null)
+                    {
+                        _genFun.ConvertToDate(Request["FromDate"].ToString(), ref FromDate, "dd/MM/yyyy");
+                    }
+                    if (Request["ToDate"] != null)
+                    {
+                        _genFun.ConvertToDate(Request["ToDate"].ToString(), ref ToDate, "dd/MM/yyyy");
+                    }
+                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    if (Request["ptno"] != null)
+                    {
+                        dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Request["HoCode"].ToString().Trim(), "", "");
+                    }
+                    else
+                    {
+                        string financialyear = "";
+                        if (Request["finYear"] != null)
+                        {
+                            financialyear = Request["finYear"];
+                        }
+                        
+                        dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlnoWithoutMRD(bmcslno, pdcode, Request["HoCode"].ToString().Trim(), "", "",FromDate,ToDate, Request["Mobileno"]);
+                    }
+                    if (intUserRightCount == 0)
+                    {
+                        dtPrintDataRes_ = new DataView(dtPrintDataRes_, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                    }
+                }
+
+                if (dtPrintDataRes_.Rows.Count == 0)
+                {
+                    this.divNoData.Style.Remove("display");
+                }
+                else
+                {
+                    if (dtPrintDataRes_.Columns.IndexOf("SMC_SLNO") <= 0)
+                        dtPrintDataRes_.Columns.Add("SMC_SLNO");
+                    if (Session["LbCode"] == null)
+                        Session["LbCode"] = new LabResultBLL().GetLabOutLet(Request["HoCode"].ToString().Trim()).Trim();
+                    ViewState["PrintData"] = dtPrintDataRes_;
+                    Session["PrintData"] = dtPrintDataRes_;
+                    PrintMethod(dtPrintDataRes_, "");
+
+                    Session.Remove("PrintData");
+                    Session.Remove("PreviousBmcSlno");
+                    Session.Remove("PreviousData");
+                    Session.Remove("Previouspdcodesub");
+                }
+
+                break;
+            }
+            case "APIQRview":
+
+                if (_genFun.GetHMACSHA256(Request["pdcode"] + Request["bmcslno"] + Request["HoCode"] + Request["uscode"], "ElAPISession", true) == Request["Session"])
+                {
+                    if ((Request["PrintStat"] != null))
+                    {
+                        PrintStat = Request["PrintStat"].ToString();
+                    }
+                    Session.Abandon(); // the link's identity below lasts for this request only
+                    Session["HoCode"] = Request["HoCode"];
+                    DataTable dtuserRows;
+                    dtuserRows = new UserProfileBLL().RetrieveAsDt();
+                    DataRow[] drRows = dtuserRows.Select("[UserCode]='" + (Request["uscode"] + "").Replace("'", "''") + "'");
+                    if (drRows.Count() > 0)
+                    {
+                        Session["UserCode"] = drRows[0]["UserCode"] +"";
+                        Session["UserName"] = drRows[0]["UserName"] + "";
+
+                    }
+                    DataTable dtPrintDataRes_ = new DataTable();
+                    if ((Session["PrintData"] != null))
+                        dtPrintDataRes_ = (DataTable)(Session["PrintData"]);
+                    else if (((Request["Pdcode"] != null) & (Request["bmcslno"] != null)) && (Request["Pdcode"].Trim().Length > 0 & Request["bmcslno"].Trim().Length > 0))
+                    {
+                        pdcode = Request["Pdcode"];
+                        bmcslno = Request["bmcslno"];
+                        string pdcodesub = "";
+                        if (Strings.Len(Request["pdcodesub"]) > 0)
+                        {
+                            pdcodesub = Request["pdcodesub"];
+                        }
+
+
+
+                        pdcode = pdcode.Replace(",", "','");
+                        bmcslno = bmcslno.Replace(",", "','");
+                        pdcodesub = pdcodesub.Replace(",", "','");
+
+                        int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                        dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Request["HoCode"].ToString().Trim(), "", pdcodesub);
+                        if (intUserRightCount == 0)
+                        {
+                            dtPrintDataRes_ = new DataView(dtPrintDataRes_, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                        }
+                    }
+
+                    if (dtPrintDataRes_.Rows.Count == 0)
+                    {
+                        this.divNoData.Style.Remove("display");
+                    }
+                    else
+                    {
+                        if (dtPrintDataRes_.Columns.IndexOf("SMC_SLNO") <= 0)
+                            dtPrintDataRes_.Columns.Add("SMC_SLNO");
+                        if (Session["LbCode"] == null)
+                            Session["LbCode"] = new LabResultBLL().GetLabOutLet(Request["HoCode"].ToString().Trim()).Trim();
+                        ViewState["PrintData"] = dtPrintDataRes_;
+                        Session["PrintData"] = dtPrintDataRes_;
+                        PrintMethod(dtPrintDataRes_, "");
+
+                        Session.Remove("PrintData");
+                        Session.Remove("PreviousBmcSlno");
+                        Session.Remove("PreviousData");
+                        Session.Remove("Previouspdcodesub");
+                    }
+                }
+                else
+                {
+                    this.divNoData.InnerHtml = "Authentication failed. Invalid Session";
+                    this.divNoData.Style.Remove("display");
+                    return;
+                }
+
+
+
+
+                break;
+            case "SMSLinkView":
+
+                string strBmcSlno;
+                string strHoCode;
+                string strUsCode;
+                string strSelect;
+                if ((SMSLinkshow == "Y") & (separeteChr != "&") && linkData.Length > 5)
+                {
+                    var strBmcSlnoArr = linkData[1].Split('=');
+                    strBmcSlno = strBmcSlnoArr[1];
+
+                    var strHoCodeArr = linkData[3].Split('=');
+                    strHoCode = strHoCodeArr[1];
+
+                    var strUsCodeArr = linkData[4].Split('=');
+                    strUsCode = strUsCodeArr[1];
+
+                    var strSelectArr = linkData[5].Split('=');
+                    strSelect = strSelectArr[1];
+                }
+                else
+                {
+                    strBmcSlno = Request["bmcslno"];
+                    strHoCode = Request["HoCode"];
+                    strUsCode = Request["uscode"];
+                    strSelect = Request["Session"];
+                }
+
+
+                if (_genFun.GetHMACSHA256(strBmcSlno + strHoCode + strUsCode, "ElAPISession", true) == strSelect)
+                {
+                    if ((Request["PrintStat"] != null))
+                    {
+                        PrintStat = Request["PrintStat"].ToString();
+                    }
+                    Session.Abandon(); // the link's identity below lasts for this request only
+                    Session["HoCode"] = strHoCode;
+                    DataTable dtuserRows;
+                    dtuserRows = new UserProfileBLL().RetrieveAsDt();
+                    DataRow[] drRows = dtuserRows.Select("[UserCode]='" + (strUsCode + "").Replace("'", "''") + "'");
+                    if (drRows.Count() > 0)
+                    {
+                        Session["UserCode"] = drRows[0]["UserCode"] + "";
+                        Session["UserName"] = drRows[0]["UserName"] + "";
+
+                    }
+                    DataTable dtPrintDataRes_ = new DataTable();
+                    if ((Session["PrintData"] != null))
+                        dtPrintDataRes_ = (DataTable)(Session["PrintData"]);
+                    else if (((strBmcSlno != null)) && (strBmcSlno.Trim().Length > 0))
+                    {
+                        bmcslno = strBmcSlno;
+                        bmcslno = bmcslno.Replace(",", "','");
+
+                        int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                        dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, "", strHoCode.ToString().Trim(), "", "");
+                        if (intUserRightCount == 0)
+                        {
+                            dtPrintDataRes_ = new DataView(dtPrintDataRes_, "[TSC_RESULTHIDE]='N'", "", DataViewRowState.CurrentRows).ToTable();
+                        }
+                    }
+
+                    if (dtPrintDataRes_.Rows.Count == 0)
+                    {
+                        this.divNoData.Style.Remove("display");
+                    }
+                    else
+                    {
+                        if (dtPrintDataRes_.Columns.IndexOf("SMC_SLNO") <= 0)
+                            dtPrintDataRes_.Columns.Add("SMC_SLNO");
+                        if (Session["LbCode"] == null)
+                            Session["LbCode"] = new LabResultBLL().GetLabOutLet(strHoCode.ToString().Trim()).Trim();
+                        ViewState["PrintData"] = dtPrintDataRes_;
+                        Session["PrintData"] = dtPrintDataRes_;
+                        PrintMethod(dtPrintDataRes_, "");
+
+                        Session.Remove("PrintData");
+                        Session.Remove("PreviousBmcSlno");
+                        Session.Remove("PreviousData");
+                        Session.Remove("Previouspdcodesub");
+                    }
+                }
+                else
+                {
+                    this.divNoData.InnerHtml = "Authentication failed. Invalid Session";
+                    this.divNoData.Style.Remove("display");
+                    return;
+                }
+
+
+
+
+                break;
+            default:
+                this.divNoData.InnerHtml = "Authentication failed. Invalid Session";
+                this.divNoData.Style.Remove("display");
+                break;
         }
     }
+
+    #endregion
+
+    #region  Functions
+
+    public string GetFinancialYear(DateTime selectedDate)
+    {
+
+        int yearBeingPassed = selectedDate.Year;
+        int finStartYearOfPassedYear = (selectedDate.Month >= 4 ? yearBeingPassed : yearBeingPassed - 1);
+        int yearOffset = finStartYearOfPassedYear % 100;
+        string firstAndLastDigitOfFinYearOfPassedYear = yearOffset.ToString("00") + (((finStartYearOfPassedYear + 1) % 100).ToString("00"));
+
+        return firstAndLastDigitOfFinYearOfPassedYear;
+    }
+
+
+    #endregion
 }
