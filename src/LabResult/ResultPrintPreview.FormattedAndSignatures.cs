@@ -120,17 +120,17 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 }
                 FileData = FileData.Replace("[Result]", ScanResult);
 
-                string api;
-                api = "";
+                string impression;
+                impression = "";
                 if (Information.IsDBNull(dt.Rows[0]["IMPRESSION"]))
                 {
-                    api = "";
+                    impression = "";
                     FileData = FileData.Replace("[Impressiontxt]", "");
                     FileData = FileData.Replace("[Impression]", "");
                 }
                 else
                 {
-                    api = Convert.ToString(dt.Rows[0]["IMPRESSION"]);
+                    impression = Convert.ToString(dt.Rows[0]["IMPRESSION"]);
 
                     int cnt = 0;
 
@@ -148,7 +148,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         FileData = FileData.Replace("[Impressiontxt]", "Impression : ");
                     }
                 }
-                FileData = FileData.Replace("[Impression]", api);
+                FileData = FileData.Replace("[Impression]", impression);
 
             }
             else
@@ -179,35 +179,35 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 }
                 FileData = FileData.Replace("[Result]", ScanResult);
 
-                string api;
-                api = "";
+                string impression;
+                impression = "";
                 if (Information.IsDBNull(dt.Rows[0]["IMPRESSION"]))
                 {
-                    api = "";
+                    impression = "";
                     FileData = FileData.Replace("[Impressiontxt]", "");
                 }
                 else
                 {
-                    api = ConvertRtfToText(Convert.ToString(dt.Rows[0]["IMPRESSION"]), false, false);
-                    api = api.Replace("<!--", "");
+                    impression = ConvertRtfToText(Convert.ToString(dt.Rows[0]["IMPRESSION"]), false, false);
+                    impression = impression.Replace("<!--", "");
 
-                    api = api.Replace("-->", "");
+                    impression = impression.Replace("-->", "");
                     string startinghtmltag = "<body>";
-                    int startindex = api.IndexOf(startinghtmltag);
-                    int lastindex = api.LastIndexOf("</body>");
+                    int startindex = impression.IndexOf(startinghtmltag);
+                    int lastindex = impression.LastIndexOf("</body>");
                     int length = lastindex - startindex;
-                    string bodycontent = api.Substring(startindex, length);
+                    string bodycontent = impression.Substring(startindex, length);
                     bodycontent = bodycontent.Replace(startinghtmltag, " ");
                     startinghtmltag = "<style type";
-                    startindex = api.IndexOf(startinghtmltag);
-                    lastindex = api.LastIndexOf("</style>");
+                    startindex = impression.IndexOf(startinghtmltag);
+                    lastindex = impression.LastIndexOf("</style>");
                     length = lastindex - startindex;
-                    string stylecontent = api.Substring(startindex, length);
-                    api = stylecontent + "</style>" + bodycontent;
+                    string stylecontent = impression.Substring(startindex, length);
+                    impression = stylecontent + "</style>" + bodycontent;
 
                     FileData = FileData.Replace("[Impressiontxt]", "Impression" );
                 }
-                FileData = FileData.Replace("[Impression]", api);
+                FileData = FileData.Replace("[Impression]", impression);
 
             }
 

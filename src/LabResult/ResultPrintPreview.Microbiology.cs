@@ -9,7 +9,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
 
     private void DrawMicrobiologyTest(string bmcslno, string bmccnt, string mastpdcode, string pdcode, ref string _FileData)
     {
-        int z = 0;
+        int organismCount = 0;
         DataTable dt = new DataTable();
         DataTable dttest;
         string strMicroType;
@@ -653,7 +653,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                     }
                     _FileData = _FileData.Replace("[GrowthRemarks]", growthRemark);
                     _FileData = _FileData.Replace("[GrowthReport]", "");
-                    z = dtorganism.Select("[ORC_DESC] IS NOT NULL").Count();
+                    organismCount = dtorganism.Select("[ORC_DESC] IS NOT NULL").Count();
                 }
 
                 OrgList = "";
@@ -953,18 +953,18 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                     OrgList += "<table width='100%'  cellpadding='2' cellspacing='0'>";
                                     OrgList += "<tr>";
                                     OrgList += "<td style='border:1px solid #000;border-right:none;' rowspan='2'><b>Antibiotic</b></td>";
-                                    OrgList = OrgList + "<td style='border-top:1px solid #000;border-bottom:1px solid #000;' colspan='" + Convert.ToString(z) + "' align='center'><b>Organism</b></td>";
+                                    OrgList = OrgList + "<td style='border-top:1px solid #000;border-bottom:1px solid #000;' colspan='" + Convert.ToString(organismCount) + "' align='center'><b>Organism</b></td>";
                                     OrgList += "<td style='border-top:1px solid #000;border-bottom:1px solid #000;border-left:1px solid #000;' rowspan='2'><b>Min. Zone</b></td>";
                                     OrgList += "<td style='border:1px solid #000;' rowspan='2'><b>Antibiotic</b></td>";
-                                    OrgList = OrgList + "<td style='border-top:1px solid #000;border-bottom:1px solid #000;' colspan='" + Convert.ToString(z) + "' align='center'><b>Organism</b></td>";
+                                    OrgList = OrgList + "<td style='border-top:1px solid #000;border-bottom:1px solid #000;' colspan='" + Convert.ToString(organismCount) + "' align='center'><b>Organism</b></td>";
                                     OrgList += "<td style='border:1px solid #000;' rowspan='2'><b>Min. Zone</b></td>";
                                     OrgList += "</tr>";
                                     OrgList += " <tr>";
                                     {
-                                        int loopTo = z - 1;
+                                        int loopTo = organismCount - 1;
                                         for (int i = 0; i <= loopTo; i++)
                                         {
-                                            if (i != z - 1)
+                                            if (i != organismCount - 1)
                                             {
                                                 OrgList = OrgList + "<td style='border-right:1px solid #000;border-bottom:1px solid #000;'>" + Convert.ToString((i + 1)) + "</td>";
                                             }
@@ -975,10 +975,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                         }
                                     }
                                     {
-                                        int loopTo1 = z - 1;
+                                        int loopTo1 = organismCount - 1;
                                         for (int i = 0; i <= loopTo1; i++)
                                         {
-                                            if (i != z - 1)
+                                            if (i != organismCount - 1)
                                             {
                                                 OrgList = OrgList + "<td style='border-right:1px solid #000;border-bottom:1px solid #000;'>" + Convert.ToString((i + 1)) + "</td>";
                                             }
@@ -1000,7 +1000,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                     {
                                         OrgList += "<tr>";
                                         OrgList = Convert.ToString(OrgList + "<td nowrap style='border-left:1px solid #000;border-bottom:1px solid #000;border-right:1px solid #000;    white-space: nowrap;'>" + System.Web.HttpUtility.HtmlEncode(Convert.ToString(dtAntibiotics.Rows[i]["ANC_DESC"])) + "</td>");
-                                        switch (z)
+                                        switch (organismCount)
                                         {
                                             case 1:
                                                 {
@@ -1036,7 +1036,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                         if ((i + 1) < dtAntibiotics.Rows.Count)
                                         {
                                             OrgList = Convert.ToString(OrgList + "<td style='border-bottom:1px solid #000;border-right:1px solid #000;    white-space: nowrap;'>" + System.Web.HttpUtility.HtmlEncode(Convert.ToString(dtAntibiotics.Rows[i + 1]["ANC_DESC"])) + "</td>");
-                                            switch (z)
+                                            switch (organismCount)
                                             {
                                                 case 1:
                                                     {
@@ -1073,7 +1073,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                         else
                                         {
                                             OrgList += "<td style='border-bottom:1px solid #000;border-right:1px solid #000;'>&nbsp;</td>";
-                                            switch (z)
+                                            switch (organismCount)
                                             {
                                                 case 1:
                                                     {

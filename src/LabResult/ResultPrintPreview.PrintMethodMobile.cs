@@ -18,7 +18,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
     private void PrintMethodMobile(DataTable Dt, string PrintStat = "")
     {
         bool landscape = false;
-        string ss;
+        string breakableGroups;
         LABParameterSettingDTO _LABParameterSetting;
         string _strMargin;
         string[] stmargin;
@@ -27,7 +27,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         DataTable dt1;
         DataTable dt3;
         DataTable dt;
-        LabResultBLL mdg;
+        LabResultBLL bll;
         Document doc;
         DataRow dr;
         DataRow dr1;
@@ -38,7 +38,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         DataView view1;
         DataView BmcView;
         PDFFooter PdfFooter;
-        List<string> PdthisstringImgSeparate;
+        List<string> pages;
         Literal Pdlitpage;
         string stPdPageContent;
         int pageIndex;
@@ -47,13 +47,13 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         ArrayList strBmcslnos;
         ArrayList strgrps;
         ArrayList strBloodGroupBmcslnos;
-        string gg;
-        StreamReader ii;
+        string fileData;
+        StreamReader reader;
         PdfWriter writer;
         DataRow[] arr, arr1, arr2;
-        string BL;
-        string pdcode;
-        object yy;
+        string subCodeColumn;
+        string codeColumn;
+        object rowPdcode;
         string pgnOrder;
         string smcSlno = "";
         DataRow rw;
@@ -63,7 +63,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         string CtcBmcslno;
         string Pdcode;
         string Pdsubcode;
-        FileInfo f;
+        FileInfo templateFile;
         string dir;
         char[] splitchar;
         bool Ret;
@@ -146,19 +146,19 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             Pagebrk = Convert.ToString(_LABParameterSetting.PrintPageBreak);
             if (Pagebrk == "Y")
             {
-                BL = "PDSUBCODE"; pdcode = "PDCODE";
+                subCodeColumn = "PDSUBCODE"; codeColumn = "PDCODE";
                 BmcView = new DataView(new DataTable());
                 arr = view.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDSUBCODE", "BmcCnt", "SMC_SLNO", "PDCODE").Select("[REPTYPE] NOT IN ('N','X','I')", " [PGCODE] ASC,[REPTYPE] DESC");
                 if (arr.Length > 0)
                 {
                     view1 = new DataView(arr.CopyToDataTable());
-                    if (view1.Table.Columns.Contains(BL))
+                    if (view1.Table.Columns.Contains(subCodeColumn))
                     {
-                        if (view1.Table.Columns.Contains(pdcode))
+                        if (view1.Table.Columns.Contains(codeColumn))
                         {
-                            view1.Table.Columns[pdcode].ColumnName = "MainPdCode";
+                            view1.Table.Columns[codeColumn].ColumnName = "MainPdCode";
                         }
-                        view1.Table.Columns[BL].ColumnName = pdcode;
+                        view1.Table.Columns[subCodeColumn].ColumnName = codeColumn;
                     }
                     BmcView = view1;
                 }
@@ -180,19 +180,19 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             }
             else
             {
-                BL = "PDSUBCODE"; pdcode = "PDCODE";
+                subCodeColumn = "PDSUBCODE"; codeColumn = "PDCODE";
                 BmcView = new DataView(new DataTable());
                 arr = view.ToTable(true, "BmcSlno", "BmNo", "REPTYPE", "PGCODE", "PDSUBCODE", "BmcCnt", "SMC_SLNO", "PDCODE").Select("[REPTYPE] NOT IN ('N','X','I')", " [PGCODE] ASC,[REPTYPE] DESC");
                 if (arr.Length > 0)
                 {
                     view1 = new DataView(arr.CopyToDataTable());
-                    if (view1.Table.Columns.Contains(BL))
+                    if (view1.Table.Columns.Contains(subCodeColumn))
                     {
-                        if (view1.Table.Columns.Contains(pdcode))
+                        if (view1.Table.Columns.Contains(codeColumn))
                         {
-                            view1.Table.Columns[pdcode].ColumnName = "MainPdCode";
+                            view1.Table.Columns[codeColumn].ColumnName = "MainPdCode";
                         }
-                        view1.Table.Columns[BL].ColumnName = pdcode;
+                        view1.Table.Columns[subCodeColumn].ColumnName = codeColumn;
                     }
                     BmcView = view1;
                 }
@@ -226,7 +226,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             dt1 = view.ToTable(true, "BmcSlno");
             PdfFooter = new PDFFooter(dt1, "N");
             writer.PageEvent = PdfFooter;
-            gg = "";
+            fileData = "";
             strgrps = new ArrayList();
             strBmcslnos = new ArrayList();
             strBloodGroupBmcslnos = new ArrayList();
@@ -237,11 +237,11 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             {
                 pdcolstatus = true;
             }
-            ss = "";
-            ss = ConfigurationManager.AppSettings["BreakableProcedureGroups"];
-            if (Information.IsNothing(ss))
+            breakableGroups = "";
+            breakableGroups = ConfigurationManager.AppSettings["BreakableProcedureGroups"];
+            if (Information.IsNothing(breakableGroups))
             {
-                ss = "";
+                breakableGroups = "";
             }
             dt.Columns.Add("PGN_ORDER", typeof(int));
             dt.Columns.Add("PDCODESUB");
@@ -264,23 +264,23 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 {
                     dr1["pdcode"] = "";
                 }
-                mdg = new LabResultBLL();
+                bll = new LabResultBLL();
                 dr1["REPTYPE"] = dr["REPTYPE"];
                 if (Pagebrk == "Y")
                 {
                     dr1["PGCODE"] = dr["PGCODE"];
-                    pgnOrder = mdg.GetPgnorder(dr["PGCODE"].ToString());
+                    pgnOrder = bll.GetPgnorder(dr["PGCODE"].ToString());
                     if (!string.IsNullOrEmpty(pgnOrder))
                     {
                         dr1["PGN_ORDER"] = pgnOrder;
                     }
                 }
-                yy = (!Information.IsDBNull(dr1["pdcode"]) ? dr1["pdcode"] : "");
-                if (yy.ToString().Trim().Length > 0)
+                rowPdcode = (!Information.IsDBNull(dr1["pdcode"]) ? dr1["pdcode"] : "");
+                if (rowPdcode.ToString().Trim().Length > 0)
                 {
-                    if (ss.Split(',').Contains(Convert.ToString(yy)))
+                    if (breakableGroups.Split(',').Contains(Convert.ToString(rowPdcode)))
                     {
-                        DataRow[] drs = Dt.Select("[PDCODE]='" + yy + "' AND [REPTYPE]='" + dr1["REPTYPE"] + "'");
+                        DataRow[] drs = Dt.Select("[PDCODE]='" + rowPdcode + "' AND [REPTYPE]='" + dr1["REPTYPE"] + "'");
                         foreach (DataRow rs in drs)
                         {
                             dr2 = dt.NewRow();
@@ -313,7 +313,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             dtRep1 = dt;
             microbiologyIndex = 0;
             freeFormIndex = 0;
-            PdthisstringImgSeparate = new List<string>();
+            pages = new List<string>();
             Pdlitpage = new Literal();
             for (int jj = 0; jj <= dtRep1.Rows.Count - 1; jj++)
             {
@@ -327,7 +327,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 repType = dtRep1.Rows[jj]["REPTYPE"].ToString();
                 if (repType == "N" || repType == "X" || repType == "I")
                 {
-                    gg = "";
+                    fileData = "";
                     splitchar = ",".ToCharArray();
                     if (Pagebrk == "Y")
                     {
@@ -363,10 +363,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     }
 
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "NormalValueResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "NormalValueResultPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int k = 0; k <= dtNormal.Rows.Count - 1; k++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtNormal.Rows[k]["pdsubcode"] + "',";
@@ -377,9 +377,9 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                             NormalInterpretation.Add(new InterpretationList(dtNormal.Rows[k]["pdsubcode"].ToString(), dtNormal.Rows[k]["pdcode"].ToString(), dtNormal.Rows[k]["BMCSLNO"].ToString(), dtNormal.Rows[k]["bmccnt"].ToString(), dtNormal.Rows[k]["InterPrint"].ToString()));
                         }
                     }
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
@@ -407,10 +407,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         }
                     }
 
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg, NormalInterpretation, _LABParameterSetting);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, "");
+                    DrawTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData, NormalInterpretation, _LABParameterSetting);
                     if (!string.IsNullOrEmpty(Request["interprtn"]) | !Information.IsNothing(Request["interprtn"]))
                     {
                         showIntprtn = Request["interprtn"];
@@ -429,23 +429,23 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                             dtInt = new LabResultBLL().GetInterPretation(rowBmcslno, subCode[0], pdcd[0], pdcd[0], 'Y', 'Y', "N");
                             if (dtInt.Rows.Count > 0 && !Information.IsDBNull(dtInt.Rows[0]["interepretation"]))
                             {
-                                gg = gg.Replace("[GroupInterpretation]", Convert.ToString(dtInt.Rows[0]["interepretation"]));
+                                fileData = fileData.Replace("[GroupInterpretation]", Convert.ToString(dtInt.Rows[0]["interepretation"]));
                             }
                         }
                     }
-                    gg = gg.Replace("[GroupInterpretation]", "");
-                    DrawSignatureForNormalValue(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg, Convert.ToString(_LABParameterSetting.CheckedUserForMacineResultPrint));
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
+                    fileData = fileData.Replace("[GroupInterpretation]", "");
+                    DrawSignatureForNormalValue(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData, Convert.ToString(_LABParameterSetting.CheckedUserForMacineResultPrint));
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "A" || repType == "B")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtBloodGroup = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('A','B') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -455,10 +455,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtBloodGroup = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('A','B') " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "BloodBroupDeterminationPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "BloodBroupDeterminationPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     if (strBloodGroupBmcslnos.Contains(dtRep1.Rows[jj]["BMCSLNO"]))
                     {
                         continue;
@@ -474,22 +474,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    DrawBloodGroupTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, Convert.ToChar(dtRep1.Rows[jj]["REPTYPE"]), ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    DrawBloodGroupTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, Convert.ToChar(dtRep1.Rows[jj]["REPTYPE"]), ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "C")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtSerology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('C') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -499,10 +499,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtSerology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('C') " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "SerologyPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "SerologyPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtSerology.Rows[0]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtSerology.Rows[0]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtSerology.Rows[0]["pdcode"] + "',";
@@ -510,22 +510,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawSerologyTest(ref gg, rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawSerologyTest(ref fileData, rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "D")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtDc = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('D') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "' " + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -535,10 +535,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtDc = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('D')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND  [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "DCResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "DCResultPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtDc.Rows[0]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtDc.Rows[0]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtDc.Rows[0]["pdcode"] + "',";
@@ -546,22 +546,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawDCResult(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawDCResult(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "F")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtFreeForm = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('F') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -575,10 +575,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         freeFormIndex = 0;
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "FreeFormPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "FreeFormPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtFreeForm.Rows[freeFormIndex]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtFreeForm.Rows[freeFormIndex]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtFreeForm.Rows[freeFormIndex]["pdcode"] + "',";
@@ -586,23 +586,23 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawFreeFormResult(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawFreeFormResult(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                     freeFormIndex++;
                 }
                 else if (repType == "G")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtGtt = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('G') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + "  AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -612,10 +612,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtGtt = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('G')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND  [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "GttResultPrint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "GttResultPrint.htm");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtGtt.Rows[0]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtGtt.Rows[0]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtGtt.Rows[0]["pdcode"] + "',";
@@ -623,22 +623,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawGTTTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawGTTTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "H" || repType == "J" || repType == "K")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtHisto = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('H','J','K') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -648,10 +648,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtHisto = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('H','J','K')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "HistopathologyPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "HistopathologyPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtHisto.Rows[0]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtHisto.Rows[0]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtHisto.Rows[0]["pdcode"] + "',";
@@ -659,22 +659,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawHistopathologyresult(ref gg, rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawHistopathologyresult(ref fileData, rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "L")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtCulture = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('L') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -684,10 +684,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtCulture = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('L')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "CultureAndSensitivityPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "CultureAndSensitivityPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtCulture.Rows[0]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtCulture.Rows[0]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtCulture.Rows[0]["pdcode"] + "',";
@@ -695,18 +695,18 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawCultureResultTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    Pdlitpage.Text = gg;
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawCultureResultTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "M")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtMicrobiology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('M') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -720,10 +720,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         microbiologyIndex = 0;
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "MicrobiologyResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "MicrobiologyResultPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtMicrobiology.Rows[microbiologyIndex]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtMicrobiology.Rows[microbiologyIndex]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtMicrobiology.Rows[microbiologyIndex]["pdcode"] + "',";
@@ -731,24 +731,24 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowApprovedDoctorBasedOnUser(ref gg, rowBmcslno, Pdsubcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawMicrobiologyTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowApprovedDoctorBasedOnUser(ref fileData, rowBmcslno, Pdsubcode);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawMicrobiologyTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                     microbiologyIndex++;
                 }
                 else if (repType == "P")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtMicroscopy = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('P') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -758,10 +758,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtMicroscopy = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('P')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : " AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "MicroscopyResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "MicroscopyResultPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int k1 = 0; k1 <= dtMicroscopy.Rows.Count - 1; k1++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtMicroscopy.Rows[k1]["pdsubcode"] + "',";
@@ -772,22 +772,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawMicroScopyTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawMicroScopyTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "R")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtFormatted = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('R') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -797,10 +797,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtFormatted = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('R')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "' ").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "FormatedFormResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "FormatedFormResultPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     Pdsubcode = Pdsubcode + "'" + dtFormatted.Rows[0]["pdsubcode"] + "',";
                     CtcBmcslno = CtcBmcslno + "'" + dtFormatted.Rows[0]["bmccnt"] + "',";
                     Pdcode = Pdcode + "'" + dtFormatted.Rows[0]["pdcode"] + "',";
@@ -808,14 +808,14 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, Pdsubcode);
-                    DrawFormattedFormTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowApprovedDoctorBasedOnUser(ref gg, rowBmcslno, Pdcode);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, Pdsubcode);
+                    DrawFormattedFormTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowApprovedDoctorBasedOnUser(ref fileData, rowBmcslno, Pdcode);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     sqr = "";
                     strMultiIP = "";
                     _Criteria = new Criteria();
@@ -836,22 +836,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         qRCode = new QRCoder.Base64QRCode(qRCodeData);
                         strQRCode = qRCode.GetGraphic(2);
                         strPDAmd = "data:image/png;base64," + strQRCode;
-                        gg = gg.Replace("[QRCODE]", "<img class='clsimgQrcode' src='" + strPDAmd + "'/>");
+                        fileData = fileData.Replace("[QRCODE]", "<img class='clsimgQrcode' src='" + strPDAmd + "'/>");
                     }
                     else
                     {
-                        gg = gg.Replace("[QRCODE]", "");
+                        fileData = fileData.Replace("[QRCODE]", "");
                     }
 
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "S")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtStool = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('S') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -861,10 +861,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtStool = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('S')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "StoolResultPrint.html");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "StoolResultPrint.html");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int m = 0; m <= dtStool.Rows.Count - 1; m++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtStool.Rows[m]["pdsubcode"] + "',";
@@ -875,22 +875,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawStoolTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, "");
+                    DrawStoolTest(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "U")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtUrine = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('U') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -900,10 +900,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtUrine = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('U')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "urineMicroResult.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "urineMicroResult.htm");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int m = 0; m <= dtUrine.Rows.Count - 1; m++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtUrine.Rows[m]["pdsubcode"] + "',";
@@ -913,22 +913,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawUrineMicroResult(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, "");
+                    DrawUrineMicroResult(rowBmcslno, CtcBmcslno, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "Y")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtTypeRh = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('Y') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -938,10 +938,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtTypeRh = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('Y')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "TypeRHprint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "TypeRHprint.htm");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int k = 0; k <= dtTypeRh.Rows.Count - 1; k++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtTypeRh.Rows[k]["pdsubcode"] + "',";
@@ -951,22 +951,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawTypeRHTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, "");
+                    DrawTypeRHTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "E")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtSemen = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('E') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -976,10 +976,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtSemen = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('E')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [Pdsubcode]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "SemenAnalysisResultPrint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "SemenAnalysisResultPrint.htm");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int n = 0; n <= dtSemen.Rows.Count - 1; n++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtSemen.Rows[n]["pdsubcode"] + "',";
@@ -989,22 +989,22 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawSemenAnalysisTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, "");
+                    DrawSemenAnalysisTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else if (repType == "T")
                 {
-                    gg = "";
+                    fileData = "";
                     if (Pagebrk == "Y")
                     {
                         dtCytology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('T') AND [PGCODE]='" + dtRep1.Rows[jj]["pgcode"] + "'" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
@@ -1014,10 +1014,10 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         dtCytology = Dt.Select("BMCSLNO='" + dtRep1.Rows[jj]["BMCSLNO"] + "' AND [REPTYPE]IN ('T')" + ((Information.IsDBNull(dtRep1.Rows[jj]["SMC_SLNO"])) ? "" : "AND SMC_SLNO='" + dtRep1.Rows[jj]["SMC_SLNO"] + "'") + " AND [PDCODE]='" + dtRep1.Rows[jj]["PDCODE"] + "'").CopyToDataTable();
                     }
                     dir = Server.MapPath("~") + "/LabResult/html/";
-                    f = new FileInfo(dir + "CytologyResultPrint.htm");
-                    ii = f.OpenText();
-                    gg = Server.HtmlDecode(ii.ReadToEnd());
-                    ii.Close();
+                    templateFile = new FileInfo(dir + "CytologyResultPrint.htm");
+                    reader = templateFile.OpenText();
+                    fileData = Server.HtmlDecode(reader.ReadToEnd());
+                    reader.Close();
                     for (int l = 0; l <= dtCytology.Rows.Count - 1; l++)
                     {
                         Pdsubcode = Pdsubcode + "'" + dtCytology.Rows[l]["pdsubcode"] + "',";
@@ -1027,29 +1027,29 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref gg, "");
-                    DrawCytologyTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref gg);
-                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref gg);
-                    gg = gg.Replace("[HeaderStart]", "");
-                    gg = gg.Replace("[HeaderEnd]", "");
-                    gg = gg.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
+                    PatientInformation(rowBmcslno, dtRep1.Rows[jj]["SMC_SLNO"] + "", ref fileData, "");
+                    DrawCytologyTest(rowBmcslno, CtcBmcslno, Pdsubcode, ref fileData);
+                    DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
+                    fileData = fileData.Replace("[HeaderStart]", "");
+                    fileData = fileData.Replace("[HeaderEnd]", "");
+                    fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
                     if (HttpContext.Current.Request["NABL"] == "1")
-                        gg = gg.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
+                        fileData = fileData.Replace("[NABL]", "<img src='" + ResolveUrl("~/LabResult/Img/Lab-NABL.jpg") + "' />");
                     else
-                        gg = gg.Replace("[NABL]", "");
-                    Pdlitpage.Text = gg;
+                        fileData = fileData.Replace("[NABL]", "");
+                    Pdlitpage.Text = fileData;
                 }
                 else
                 {
                     continue;
                 }
-                Pdlitpage.Text = gg;
-                PdthisstringImgSeparate.Add(Pdlitpage.Text);
+                Pdlitpage.Text = fileData;
+                pages.Add(Pdlitpage.Text);
             }
             stPdPageContent = "";
             pageIndex = 0;
-            foreach (string pageHtml_loopVariable in PdthisstringImgSeparate)
+            foreach (string pageHtml_loopVariable in pages)
             {
                 string pageHtml = pageHtml_loopVariable;
                 PdfFooter.newPage(doc);

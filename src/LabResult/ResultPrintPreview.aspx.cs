@@ -274,9 +274,9 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 Session.Abandon(); // the outside caller's identity below lasts for this request only
                 Session["HoCode"] = Request["HoCode"];
                 Session["UserName"] = "DSOFT";
-                DataTable dtUserProfile_and_Session_and_Cookie;
-                dtUserProfile_and_Session_and_Cookie = new UserProfileBLL().RetrieveAsDt();
-                DataRow[] dUserRows = dtUserProfile_and_Session_and_Cookie.Select("[UserName]='DSOFT'");
+                DataTable dtUserProfile;
+                dtUserProfile = new UserProfileBLL().RetrieveAsDt();
+                DataRow[] dUserRows = dtUserProfile.Select("[UserName]='DSOFT'");
                 if (dUserRows.Count() > 0)
                     Session["UserCode"] = dUserRows[0]["UserCode"];
 
@@ -422,7 +422,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 string strBmcSlno;
                 string strHoCode;
                 string strUsCode;
-                string strSelect;
+                string strSession;
                 if ((SMSLinkshow == "Y") & (separeteChr != "&") && linkData.Length > 5)
                 {
                     var strBmcSlnoArr = linkData[1].Split('=');
@@ -434,19 +434,19 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     var strUsCodeArr = linkData[4].Split('=');
                     strUsCode = strUsCodeArr[1];
 
-                    var strSelectArr = linkData[5].Split('=');
-                    strSelect = strSelectArr[1];
+                    var strSessionArr = linkData[5].Split('=');
+                    strSession = strSessionArr[1];
                 }
                 else
                 {
                     strBmcSlno = Request["bmcslno"];
                     strHoCode = Request["HoCode"];
                     strUsCode = Request["uscode"];
-                    strSelect = Request["Session"];
+                    strSession = Request["Session"];
                 }
 
 
-                if (_genFun.GetHMACSHA256(strBmcSlno + strHoCode + strUsCode, "ElAPISession", true) == strSelect)
+                if (_genFun.GetHMACSHA256(strBmcSlno + strHoCode + strUsCode, "ElAPISession", true) == strSession)
                 {
                     if ((Request["PrintStat"] != null))
                     {
