@@ -39,7 +39,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             report += combined.Replace("[Result]", "");
         }
         PrintAreaDiv.InnerHtml = report;
-        _genFun.RunScript((object)this, "SetWidth();", true);
+        _genFun.RunScript(this, "SetWidth();", true);
     }
 
     private string ReadTemplate(string name)

@@ -49,11 +49,11 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             name = "";
             if (Convert.ToString(dt.Rows[0]["TSC_CHECKED"]) == "P")
             {
-                name = Convert.ToString(Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(PROVISIONAL RESULT)");
+                name = Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(PROVISIONAL RESULT)";
             }
             else if (Convert.ToString(dt.Rows[0]["TSC_CHECKED"]) == "N")
             {
-                name = Convert.ToString(Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(UNVERIFIED RESULT)");
+                name = Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(UNVERIFIED RESULT)";
             }
             else if (Convert.ToString(dt.Rows[0]["TSC_PRINTED"]) == "Y")
             {
@@ -68,7 +68,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     }
                     if (cnt == 1)
                     {
-                        name = Convert.ToString(Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(DUPLICATE)");
+                        name = Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(DUPLICATE)";
                     }
                     else
                     {

@@ -143,7 +143,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             _LABParameterSetting = new LABParameterSettingDTO();
             _LABParameterSetting = new LabResultBLL().GetLabParameter(Convert.ToString(Session["HoCode"]), smcSlno);
             this.ViewState["ServiceNoWiseSearch"] = _LABParameterSetting.EnableSrvceNosearch;
-            Pagebrk = Convert.ToString(_LABParameterSetting.PrintPageBreak);
+            Pagebrk = _LABParameterSetting.PrintPageBreak;
             if (Pagebrk == "Y")
             {
                 subCodeColumn = "PDSUBCODE"; codeColumn = "PDCODE";
@@ -383,7 +383,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     Pdsubcode = Pdsubcode.TrimEnd(splitchar);
                     CtcBmcslno = CtcBmcslno.TrimEnd(splitchar);
                     Pdcode = Pdcode.TrimEnd(splitchar);
-                    _genFun.RunScript((object)this, "$('.ui-dialog-titlebar', window.parent.document).css('display','block');", true);
+                    _genFun.RunScript(this, "$('.ui-dialog-titlebar', window.parent.document).css('display','block');", true);
                     panicFlag = _LABParameterSetting.PanicResultAfterDRview;
                     if (panicFlag.ToString().Contains("Y"))
                     {
@@ -402,7 +402,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                             rw["PdCode"] = Pdcode.Replace("'", "");
                             rw["PdSubCode"] = Pdsubcode.Replace("'", "");
                             rNew.Rows.Add(rw);
-                            Ret = Convert.ToBoolean(new LabResultBLL().UpdatePrintStatus(rNew, "N"));
+                            Ret = new LabResultBLL().UpdatePrintStatus(rNew, "N");
                             LBLerror.Visible = true;
                         }
                     }
@@ -419,11 +419,11 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     {
                         showIntprtn = "Y";
                     }
-                    if (Convert.ToString(_LABParameterSetting.ShowInterpretation) == "Y" && showIntprtn == "Y")
+                    if (_LABParameterSetting.ShowInterpretation == "Y" && showIntprtn == "Y")
                     {
                         subCode = CtcBmcslno.Replace("'", "").Split(',');
                         pdcd = Pdcode.Replace("'", "").Split(',');
-                        if (Convert.ToString(new LabResultBLL().LoadInterpretationStatus(pdcd[0], Convert.ToString(Session["HoCode"]))) == "Y")
+                        if (new LabResultBLL().LoadInterpretationStatus(pdcd[0], Convert.ToString(Session["HoCode"])) == "Y")
                         {
                             dtInt = new DataTable();
                             dtInt = new LabResultBLL().GetInterPretation(rowBmcslno, subCode[0], pdcd[0], pdcd[0], 'Y', 'Y', "N");
@@ -434,7 +434,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         }
                     }
                     fileData = fileData.Replace("[GroupInterpretation]", "");
-                    DrawSignatureForNormalValue(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData, Convert.ToString(_LABParameterSetting.CheckedUserForMacineResultPrint));
+                    DrawSignatureForNormalValue(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData, _LABParameterSetting.CheckedUserForMacineResultPrint);
                     DrowPreliminaryCheckedBy(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
                     DrawAuthorizedData(rowBmcslno, CtcBmcslno, Pdcode, Pdsubcode, ref fileData);
                     if (HttpContext.Current.Request["NABL"] == "1")
@@ -1067,7 +1067,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 RunScript("window.print();", false);
                 return;
             }
-            _genFun.RunScript((object)this, "SetWidth();", true);
+            _genFun.RunScript(this, "SetWidth();", true);
         }
         catch (Exception ex)
         {

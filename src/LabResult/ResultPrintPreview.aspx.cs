@@ -55,7 +55,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     bmcslno = Request["bmcslno"];
                     pdcode = pdcode.Replace(",", "','");
                     bmcslno = bmcslno.Replace(",", "','");
-                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                     dtPrintDataRes = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
@@ -110,7 +110,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     bmcslno = Request["bmcslno"];
                     pdcode = pdcode.Replace(",", "','");
                     bmcslno = bmcslno.Replace(",", "','");
-                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                     dtPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
@@ -142,7 +142,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     bmcslno = Request["bmcslno"];
                     pdcode = pdcode.Replace(",", "','");
                     bmcslno = bmcslno.Replace(",", "','");
-                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                     dtPrintDuplicateData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
@@ -186,7 +186,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     bmcslno = Request["bmcslno"];
                     pdcode = pdcode.Replace(",", "','");
                     bmcslno = bmcslno.Replace(",", "','");
-                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                     dtMailPrintData = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Session["HoCode"].ToString().Trim(), "", "");
                     if (intUserRightCount == 0)
                     {
@@ -218,7 +218,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     bmcslno = Request["bmcslno"] + "";
                     pdcode = pdcode.Replace(",", "','");
                     bmcslno = bmcslno.Replace(",", "','");
-                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                     if (Strings.Len(Request["DateFrom"]) > 0)
                     {
                         _genFun.ConvertToDate(Request["DateFrom"], ref FromDate, "dd/MM/yyyy");
@@ -297,7 +297,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     {
                         _genFun.ConvertToDate(Request["ToDate"].ToString(), ref ToDate, "dd/MM/yyyy");
                     }
-                    int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                    int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                     if (Request["ptno"] != null)
                     {
                         dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Request["HoCode"].ToString().Trim(), "", "");
@@ -378,7 +378,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         bmcslno = bmcslno.Replace(",", "','");
                         pdcodesub = pdcodesub.Replace(",", "','");
 
-                        int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                        int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                         dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, pdcode, Request["HoCode"].ToString().Trim(), "", pdcodesub);
                         if (intUserRightCount == 0)
                         {
@@ -471,7 +471,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                         bmcslno = strBmcSlno;
                         bmcslno = bmcslno.Replace(",", "','");
 
-                        int intUserRightCount = Convert.ToInt16(new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU"));
+                        int intUserRightCount = new LabResultBLL().GetUserRightsCount(Convert.ToString(Session["HoCode"]), Convert.ToString(Session["UserCode"]), Convert.ToString(Session["UserName"]), "LR", "S", "ALLOW_TO_VIEW_HIDDEN_RESU");
                         dtPrintDataRes_ = new LabResultBLL().GetVerifiedTestUsingSlno(bmcslno, "", strHoCode.ToString().Trim(), "", "");
                         if (intUserRightCount == 0)
                         {
