@@ -62,10 +62,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     int cnt = 0;
 
                     cnt = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["ShowDuplicate"]);
-                    if (Microsoft.VisualBasic.Information.IsNothing(cnt))
-                    {
-                        cnt = 0;
-                    }
                     if (cnt == 1)
                     {
                         name = Convert.ToString(dt.Rows[0]["TESTGROUPNAME"]) + "(DUPLICATE)";
@@ -135,10 +131,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     int cnt = 0;
 
                     cnt = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["ImpressionInCaps"]);
-                    if (Microsoft.VisualBasic.Information.IsNothing(cnt))
-                    {
-                        cnt = 0;
-                    }
                     if (cnt == 1)
                     {
                         FileData = FileData.Replace("[Impressiontxt]", "IMPRESSION : ");
@@ -229,9 +221,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                 if ((!(FilteredDataRow == null)) && FilteredDataRow.Count() > 0)
                 {
                     byte[] bytes = (byte[])FilteredDataRow[0]["SIG"];
-                    System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
-                    System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                    string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                    string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(bytes);
                     strSignature = "<img src='" + imageUrl + "'  height='50' /> <br/>";
                 }
                 FileData = FileData.Replace("[Signature]", strSignature);
@@ -271,9 +261,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                             if ((!(AllSigListMatching == null)) && AllSigListMatching.Count() > 0)
                             {
                                 byte[] bytes = (byte[])AllSigListMatching[0]["SIG"];
-                                System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
-                                System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                                string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                                string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(bytes);
                                 stechname = stechname + "<img src='" + imageUrl + "'  height='50' /> <br/>";
 
                             }
@@ -362,9 +350,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     byte[] bytes = (byte[])FilteredDataRow[0]["SIG"];
                     if (IsValidImage(bytes))
                     {
-                        System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
-                        System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                        string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                        string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(bytes);
                         strSignature1 = "<img src='" + imageUrl + "'  id='imgSignature' />";
                     }
                 }
@@ -402,9 +388,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     byte[] bytes = (byte[])FilteredDataRow[0]["SIG"];
                     if (IsValidImage(bytes))
                     {
-                        System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes);
-                        System.Web.UI.HtmlControls.HtmlImage htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                        string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                        string imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(bytes);
                         strSignature1 = "<img src='" + imageUrl + "'  id='imgSignature' />";
                     }
                 }
@@ -449,8 +433,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         string strSignature1;
         DataTable dt1 = new DataTable();
         byte[] bytes;
-        System.Web.UI.HtmlControls.HtmlImage htmlImage;
-        System.IO.MemoryStream memoryStream;
         string imageUrl;
         try
         {
@@ -469,9 +451,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                             bytes = (byte[])dt1.Rows[0]["SIG"];
                             if (IsValidImage(bytes))
                             {
-                                memoryStream = new System.IO.MemoryStream(bytes);
-                                htmlImage = new System.Web.UI.HtmlControls.HtmlImage();
-                                imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(memoryStream.ToArray(), 0, memoryStream.ToArray().Length);
+                                imageUrl = "data:image/png;base64," + System.Convert.ToBase64String(bytes);
 
                                 strSignature1 = strSignature1 + "<img id='ImgSign' src='" + imageUrl + "' width='90' /><br/>";
                             }

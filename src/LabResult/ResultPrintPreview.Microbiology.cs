@@ -28,10 +28,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
         int hideOrgGrowth;
         hideOrgGrowth = 0;
         hideOrgGrowth = Conversions.ToInteger(System.Configuration.ConfigurationManager.AppSettings["HideGrowthDetailsInMicrobiologyPrint"]);
-        if (Microsoft.VisualBasic.Information.IsNothing(hideOrgGrowth))
-        {
-            hideOrgGrowth = 0;
-        }
         try
         {
             bool _HideGrowthRemarks;
@@ -46,9 +42,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                 if (dttest.Rows.Count > 0)
                 {
                     dt = new DataView(dttest).ToTable(true, "TESTGROUPNAME", "LT_CODE");
-                    string _testNameEncodedText;
-                    _testNameEncodedText = dttest.Rows[0]["TESTNAME"].ToString();
-                    _testNameEncodedText = System.Web.HttpUtility.HtmlEncode(_testNameEncodedText);
                     _FileData = _FileData.Replace("[TestName]", System.Web.HttpUtility.HtmlEncode(dttest.Rows[0]["TESTNAME"].ToString()));
                     _FileData = _FileData.Replace("[InvestigationName]", dttest.Rows[0]["MIC_DESC"].ToString().Replace("<", "&lt;").Replace(">", "&gt;").Replace("^^", "<sup>").Replace("/^", "</sup>"));
                     _FileData = _FileData.Replace("[SpecimenName]", dttest.Rows[0]["SMC_DESC"].ToString().Replace("<", "&lt;").Replace(">", "&gt;").Replace("^^", "<sup>").Replace("/^", "</sup>"));
@@ -56,10 +49,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                     int chgRemarkstoNote;
                     chgRemarkstoNote = 0;
                     chgRemarkstoNote = Conversions.ToInteger(System.Configuration.ConfigurationManager.AppSettings["ReamrksCaptnChange"]);
-                    if (Microsoft.VisualBasic.Information.IsNothing(chgRemarkstoNote))
-                    {
-                        chgRemarkstoNote = 0;
-                    }
                     if (!Microsoft.VisualBasic.Information.IsDBNull(dttest.Rows[0]["MRC_SMEAR"]))
                     {
                         _FileData = _FileData.Replace("[GramStain]", FormatLesserGreaterSymbols(dttest.Rows[0]["MRC_SMEAR"].ToString().Replace("<", "&lt;").Replace(">", "&gt;").Replace("^^", "<sup>").Replace("/^", "</sup>")));
@@ -539,10 +528,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                         {
                             int dupLabel;
                             dupLabel = Conversions.ToInteger(System.Configuration.ConfigurationManager.AppSettings["ShowDuplicate"]);
-                            if (Microsoft.VisualBasic.Information.IsNothing(dupLabel))
-                            {
-                                dupLabel = 0;
-                            }
                             if (dupLabel == 1)
                             {
                                 _FileData = _FileData.Replace("[TestGroup]", System.Web.HttpUtility.HtmlEncode(Convert.ToString(dttest.Rows[0]["TESTGROUPNAME"])) + "(DUPLICATE)");
@@ -1919,8 +1904,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                 if (!Microsoft.VisualBasic.Information.IsNothing(drSIG) && drSIG.Count() > 0)
                                 {
                                     byte[] imageBytes = (byte[])drSIG[0]["SIG"];
-                                    System.IO.MemoryStream ms = new System.IO.MemoryStream(imageBytes);
-                                    string myString = "data:image/png;base64," + Convert.ToBase64String(ms.ToArray(), 0, ms.ToArray().Length);
+                                    string myString = "data:image/png;base64," + Convert.ToBase64String(imageBytes);
                                     _LabTech += "<img src='" + myString + "'  height='50' /> <br/>";
                                 }
                             }
@@ -1951,8 +1935,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page, System.W
                                 if (dr != null && dr.Count() > 0)
                                 {
                                     byte[] imageBytes = (byte[])dr[0]["SIG"];
-                                    System.IO.MemoryStream ms = new System.IO.MemoryStream(imageBytes);
-                                    string myString = "data:image/png;base64," + Convert.ToBase64String(ms.ToArray(), 0, ms.ToArray().Length);
+                                    string myString = "data:image/png;base64," + Convert.ToBase64String(imageBytes);
                                     _VerifiedDocName += "<img src='" + myString + "'  height='50' /> <br/>";
                                     _VerifiedDocName += "" + VerifiedDocName + "";
                                     _FileData = _FileData.Replace("[VerifiedDoctor]", _VerifiedDocName.ToString());

@@ -29,7 +29,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         DataTable dt;
         LabResultBLL bll;
         Document doc;
-        DataRow dr;
         DataRow dr1;
         DataRow dr2;
         DataTable dtRep1;
@@ -101,7 +100,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
 
         try
         {
-            _strMargin = "30,30,10,70";
             _strMargin = ConfigurationManager.AppSettings["LabResultPrintMarginLeftRightTopBottom"];
             if (Information.IsNothing(_strMargin))
             {
@@ -140,7 +138,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             {
                 smcSlno = new LabResultBLL().GetLabOutLet(Session["HoCode"].ToString().Trim()).Trim();
             }
-            _LABParameterSetting = new LABParameterSettingDTO();
             _LABParameterSetting = new LabResultBLL().GetLabParameter(Convert.ToString(Session["HoCode"]), smcSlno);
             this.ViewState["ServiceNoWiseSearch"] = _LABParameterSetting.EnableSrvceNosearch;
             Pagebrk = _LABParameterSetting.PrintPageBreak;
@@ -237,7 +234,6 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             {
                 pdcolstatus = true;
             }
-            breakableGroups = "";
             breakableGroups = ConfigurationManager.AppSettings["BreakableProcedureGroups"];
             if (Information.IsNothing(breakableGroups))
             {
@@ -249,9 +245,8 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
             {
                 dt.Columns.Add("PDCODE");
             }
-            foreach (DataRow dr_loopVariable in dtRep1.Rows)
+            foreach (DataRow dr in dtRep1.Rows)
             {
-                dr = dr_loopVariable;
                 dr1 = dt.NewRow();
                 dr1["BmcSlno"] = dr["BmcSlno"];
                 dr1["BmNo"] = dr["BmNo"];
