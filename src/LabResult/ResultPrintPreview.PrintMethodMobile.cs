@@ -94,9 +94,9 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
         QRCoder.QRCodeData qRCodeData;
         string strQRCode;
         QRCoder.QRCodeGenerator qRCodeGen;
-        string strPDAmd;
+        string qrImageUrl;
         string strMultiIP = "";
-        string sqr = "";
+        string qrLink = "";
 
         try
         {
@@ -811,7 +811,7 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
                     fileData = fileData.Replace("[HeaderStart]", "");
                     fileData = fileData.Replace("[HeaderEnd]", "");
                     fileData = fileData.Replace("[Style]", "<style> #div1,.classbreak,.spnMethod,.spnRemarks,.InterPretationClass,.footertable { font-family: Arial, sans-serif !important;}.tableclass td{ font-family: Arial, sans-serif !important;} table td{font-family: Arial, sans-serif !important;}</style>");
-                    sqr = "";
+                    qrLink = "";
                     strMultiIP = "";
                     _Criteria = new Criteria();
                     _Criteria.Add("MH_Code", "=", Session["HoCode"], " ");
@@ -823,15 +823,15 @@ public partial class LabResult_ResultPrintPreview : System.Web.UI.Page
 
                     if (strMultiIP != "")
                     {
-                        sqr = strMultiIP + "/LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=" + dtFormatted.Rows[0]["pdcode"] + "&BmcSlno=" + dtRep1.Rows[jj]["bmcslno"] + "&Mode=P&HoCode=" + Session["HoCode"] + "&uscode=" + Session["usercode"] + "&NABL=" + Request["NABL"];
-                        sqr = sqr + "&Session=" + _genFun.GetHMACSHA256(Convert.ToString(dtFormatted.Rows[0]["pdcode"]) + rowBmcslno + Session["HoCode"] + Session["usercode"], "ElAPISession", true);
+                        qrLink = strMultiIP + "/LabResult/ResultPrintPreview.aspx?Page=APIQRview&Pdcode=" + dtFormatted.Rows[0]["pdcode"] + "&BmcSlno=" + dtRep1.Rows[jj]["bmcslno"] + "&Mode=P&HoCode=" + Session["HoCode"] + "&uscode=" + Session["usercode"] + "&NABL=" + Request["NABL"];
+                        qrLink = qrLink + "&Session=" + _genFun.GetHMACSHA256(Convert.ToString(dtFormatted.Rows[0]["pdcode"]) + rowBmcslno + Session["HoCode"] + Session["usercode"], "ElAPISession", true);
 
                         qRCodeGen = new QRCoder.QRCodeGenerator();
-                        qRCodeData = qRCodeGen.CreateQrCode(sqr, QRCoder.QRCodeGenerator.ECCLevel.L);
+                        qRCodeData = qRCodeGen.CreateQrCode(qrLink, QRCoder.QRCodeGenerator.ECCLevel.L);
                         qRCode = new QRCoder.Base64QRCode(qRCodeData);
                         strQRCode = qRCode.GetGraphic(2);
-                        strPDAmd = "data:image/png;base64," + strQRCode;
-                        fileData = fileData.Replace("[QRCODE]", "<img class='clsimgQrcode' src='" + strPDAmd + "'/>");
+                        qrImageUrl = "data:image/png;base64," + strQRCode;
+                        fileData = fileData.Replace("[QRCODE]", "<img class='clsimgQrcode' src='" + qrImageUrl + "'/>");
                     }
                     else
                     {
